@@ -12,5 +12,17 @@ namespace TDeliveryLogger.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:18080")]
+        public string ORDER_SERVER_URL {
+            get {
+                return ((string)(this["ORDER_SERVER_URL"]));
+            }
+            set {
+                this["ORDER_SERVER_URL"] = value;
+            }
+        }
     }
 }
