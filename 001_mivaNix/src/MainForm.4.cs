@@ -293,7 +293,7 @@ namespace mivaNix
 		{
 			if (m_bViewReceiptString)
 			{
-				char[] array = Utils.ConvertSpecialChars(bytes, bViewDetailStx: true);
+				char[] array = Utils.ConvertSpecialChars(bytes, crtospace: true);
 				string text = new string(array);
 				string[] lines = text.Split('\n');
 				StringBuilder sb = new StringBuilder();

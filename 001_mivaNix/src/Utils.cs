@@ -12,6 +12,11 @@ namespace mivaNix
 
     class Utils
     {
+        public enum WindowsMessages : uint
+        {
+            WM_COPYDATA = 0x004A
+        }
+
         [DllImport("user32.dll")]
         public static extern int FindWindow(string lpClassName, string lpWindowName);
 

@@ -1,0 +1,139 @@
+/*
+ * Stand-in (PLAN.md, stubs/hhdspmc) for HHD's serial port monitoring control (Interop.hhdspmcLib):
+ * only SerialMonitor, Device and Monitoring, with the members mivaNix calls. Built into mivaNix,
+ * beside the interop types of Global.cs and HHD.cs. The ports are named by the setting
+ * HHDSPMC_STUB_PORTS, "COM3=/path/to/fifo;COM4=/dev/pts/5": each is backed by a FIFO or tty that a
+ * writer (the shop's POS) writes to. A connected Monitoring reads what is written and raises
+ * OnOpen (with the writer's process id, found in /proc), OnWrite with the bytes, and OnClose.
+ */
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+
+namespace Interop.hhdspmcLib
+{
+    /// <summary>A monitored port: its name, port name and backing path.</summary>
+    public class Device
+    {
+        public string Name { get; internal set; }
+        public string Port { get; internal set; }
+        public string Path { get; internal set; }
+        /// <summary>True while the backing FIFO or tty exists.</summary>
+        public bool Connected { get { return File.Exists(Path); } }
+    }
+
+    /// <summary>Lists the ports of the setting and tells its sink when one appears or goes.</summary>
+    public class SerialMonitor
+    {
+        readonly _ISerialMonitorEvents sink;
+        readonly Timer timer;
+        string state;
+
+        public SerialMonitor(_ISerialMonitorEvents sink)
+        {
+            this.sink = sink;
+            state = State();
+            timer = new Timer(_ => { string now = State(); if (now != state) { state = now; sink.OnChange(); } }, null, 1000, 1000);
+        }
+
+        public Device[] Devices
+        {
+            get
+            {
+                return (Environment.GetEnvironmentVariable("HHDSPMC_STUB_PORTS") ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(p => p.Split(new[] { '=' }, 2))
+                    .Select(p => new Device { Name = "Serial port stand-in (" + p[0] + ")", Port = p[0], Path = p[1] }).ToArray();
+            }
+        }
+
+        string State()
+        {
+            return string.Join(";", Devices.Select(d => d.Port + d.Connected));
+        }
+    }
+
+    /// <summary>Reads what writers write to one device's FIFO or tty and raises the events.</summary>
+    public class Monitoring : IMonitoring
+    {
+        public event _IMonitoringEvents_OnOpenEventHandler OnOpen;
+        public event _IMonitoringEvents_OnWriteEventHandler OnWrite;
+        public event _IMonitoringEvents_OnCloseEventHandler OnClose;
+
+        volatile bool connected;
+
+        public Device ConnectedDevice { get; private set; }
+
+        public void Connect(object pDevice, bool bVal = false)
+        {
+            ConnectedDevice = (Device)pDevice;
+            connected = true;
+            new Thread(Read) { IsBackground = true }.Start();
+        }
+
+        public void Disconnect()
+        {
+            connected = false;
+            // wakes a reader waiting for a writer to open the FIFO
+            int fd = open(ConnectedDevice.Path, 01 | 04000);
+            if (fd >= 0)
+                close(fd);
+        }
+
+        void Read()
+        {
+            byte[] buffer = new byte[4096];
+            while (connected)
+            {
+                try
+                {
+                    using (FileStream port = new FileStream(ConnectedDevice.Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1))
+                    {
+                        if (!connected)
+                            break;
+                        OnOpen?.Invoke(DateTime.Now, ConnectedDevice.Port, Writer());
+                        int n;
+                        while ((n = port.Read(buffer, 0, buffer.Length)) > 0 && connected)
+                            OnWrite?.Invoke(DateTime.Now, buffer.Take(n).ToArray());
+                    }
+                    if (connected)
+                        OnClose?.Invoke(DateTime.Now);
+                }
+                catch (Exception)
+                {
+                    Thread.Sleep(500);
+                }
+            }
+        }
+
+        /// <summary>The process that has the device open for writing (not read-only), or 0.</summary>
+        uint Writer()
+        {
+            string target = System.IO.Path.GetFullPath(ConnectedDevice.Path);
+            foreach (string proc in Directory.GetDirectories("/proc").Where(d => System.IO.Path.GetFileName(d).All(char.IsDigit)))
+            {
+                try
+                {
+                    foreach (string fd in Directory.GetFiles(proc + "/fd"))
+                    {
+                        StringBuilder link = new StringBuilder(4096);
+                        int len = readlink(fd, link, link.Capacity);
+                        string flags = File.ReadAllLines(proc + "/fdinfo/" + System.IO.Path.GetFileName(fd)).First(l => l.StartsWith("flags:")).Substring(6).Trim();
+                        if (len > 0 && link.ToString(0, len) == target && (Convert.ToInt32(flags, 8) & 3) != 0)
+                            return uint.Parse(System.IO.Path.GetFileName(proc));
+                    }
+                }
+                catch (Exception) { }
+            }
+            return 0;
+        }
+
+        [DllImport("libc")] static extern int open(string path, int flags);
+        [DllImport("libc")] static extern int close(int fd);
+        [DllImport("libc")] static extern int readlink(string path, System.Text.StringBuilder buf, int size);
+    }
+}
