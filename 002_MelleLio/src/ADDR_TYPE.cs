@@ -1,7 +1,5 @@
 using System.ServiceModel;
-using MelleLio.Api;
 using MelleLio.ANewFoodShop;
-using MelleLio.AtAHttpClient;
 using Newtonsoft.Json;
 using MelleLio.proxy;
 using MelleLio.Services;

@@ -20,7 +20,6 @@ using System.Security.Cryptography;
 
 using MelleLio;
 using MelleLio.slots;
-using MelleLio.store;
 
 
 namespace MelleLio

@@ -87,7 +87,7 @@ namespace MelleLio
 
                 using (MailslotClient client = new MailslotClient())
                 {
-                    if (!client.CreateHandle(Mailslot.MAILSLOT_SERVER_NAME_FOODSHOP))
+                    if (client.CreateHandle(Mailslot.MAILSLOT_SERVER_NAME_FOODSHOP))
                         client.SendMessage("BAEMIN NOT RUNNING");
                 }
 

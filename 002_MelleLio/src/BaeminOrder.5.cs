@@ -1,5 +1,3 @@
-using ServiceInfo;
-using ServiceInfo.BaeminOrderService;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using BaeminAdaptor.OrderService;
 using MelleLio.ANewFoodShop;
 using MelleLio.slots;
 using Newtonsoft.Json;
@@ -6,7 +5,6 @@ using System;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
-using WatchDog;
 
 namespace MelleLio
 {

@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 
 namespace MelleLio
 {
-    public partial class DralanorOrder : IDisposable
+    public partial class BaeminOrder : IDisposable
     {
         // Private function Area!!
         private string AppendData(string data)
@@ -132,7 +132,7 @@ namespace MelleLio
 
         private void Ata_ProxyEvent(object sender, ProxyEventArgs args)
         {
-            DralanorEvent(this, new DralanorEventArgs() { event_type = DRALANOR_EVENT_TYPE.MESSAGE, msg = args.msg });
+            BaeminEvent(this, new BaeminEventArgs() { event_type = BAEMIN_EVENT_TYPE.MESSAGE, msg = args.msg });
         }
 
         private void Ata_ProxyCallbackEvent(object sender, ProxyCallBackEventArgs e)
@@ -145,7 +145,7 @@ namespace MelleLio
                     {
                         case CallBackType.Broadcast://시스템메게시는 meesage : e.message
                             {
-                                DralanorEvent(this, new DralanorEventArgs() { event_type = DRALANOR_EVENT_TYPE.MESSAGE, msg = "[ Broadcast ] System Message : " + e.message });
+                                BaeminEvent(this, new BaeminEventArgs() { event_type = BAEMIN_EVENT_TYPE.MESSAGE, msg = "[ Broadcast ] System Message : " + e.message });
                             }
                             break;
                         case CallBackType.SendTo://state push message
@@ -187,13 +187,29 @@ namespace MelleLio
                 }
                 catch (Exception ex)
                 {
-                    DralanorEvent(this, new DralanorEventArgs() { event_type = DRALANOR_EVENT_TYPE.MESSAGE, msg = "UpDateDeliveryStatus Fail " + ex.ToString() });
+                    BaeminEvent(this, new BaeminEventArgs() { event_type = BAEMIN_EVENT_TYPE.MESSAGE, msg = "UpDateDeliveryStatus Fail " + ex.ToString() });
                 }
             }
         }
         #endregion
 
-        public delegate void DralanorEventHandler(object sender, DralanorEventArgs args);
+        public delegate void BaeminEventHandler(object sender, BaeminEventArgs args);
+
+        public event BaeminEventHandler BaeminEvent;
+
+        private void SendMessageToMain(string msg)
+        {
+            using (MailslotClient client = new MailslotClient())
+            {
+                if (client.CreateHandle(Mailslot.MAILSLOT_SERVER_NAME_FOODSHOP))
+                    client.SendMessage(msg);
+            }
+        }
+
+        private void SendErrorMsg(string json)
+        {
+            SendMessageToMain(json);
+        }
 
         #region WIN API
 
@@ -227,9 +243,35 @@ namespace MelleLio
 
         public delegate void TOnDisconnectedProc();
 
+        // 배민 PC 프로그램의 App to App 연동 DLL
+        private const string BAEMIN_DLL = "BaeminApp.dll";
+        [DllImport(BAEMIN_DLL)] private static extern bool IsBaeminRunning();
+        [DllImport(BAEMIN_DLL)] private static extern bool RegisterNewDeliveryFunction(TOnNewDeliveryFunc func);
+        [DllImport(BAEMIN_DLL)] private static extern bool RegisterStatusChangedFunction(TOnStatusChangedProc proc);
+        [DllImport(BAEMIN_DLL)] private static extern bool RegisterDisconnectedFunction(TOnDisconnectedProc proc);
+        [DllImport(BAEMIN_DLL, CharSet = CharSet.Unicode)] private static extern int InitializeService(string AKey);
+        [DllImport(BAEMIN_DLL)] private static extern int FinalizeService();
+        [DllImport(BAEMIN_DLL, CharSet = CharSet.Unicode)] private static extern int SetDeliveryCompleted(string AOrderNo);
+        [DllImport(BAEMIN_DLL, CharSet = CharSet.Unicode)] private static extern int UpDateDeliveryStatus(string AOrderCode, int AStatus, string ARiderCode, string AText, int ANumber);
+
         #endregion
 
         #region Order Library Static Value
+
+        // 콜백은 DLL이 들고 있는 동안 살아 있어야 함
+        private static TOnNewDeliveryFunc s_newDeliveryFunc;
+        private static TOnStatusChangedProc s_statusChangedProc;
+        private static TOnDisconnectedProc s_disconnectedProc;
+        private Dictionary<string, BaeminOrderInfo> todayOrder;
+        private bool m_bUsePOIINFO;
+        private System.Timers.Timer timerBaeminShopApp;
+        private MelleLioService apptoappPushService;
+        private MailslotServer mailSlot;
+
+        // FoodShop이 initService 전에 넘겨주는 가맹점 설정
+        public string BAEMIN_KEY = "", sServerURL = "", cccode = "", shop_cd = "", ID = "", shop_name = "", m_sMCode = "";
+        public string shop_lon = "", shop_lat = "", shop_dist_calc_type = "", shop_rounding_type = "", user_addr_type = "";
+        public int shop_cost_rate, shop_delivery_distance;
 
         private enum DRALANOR_DELIVERY_STATUS : int
         {
@@ -258,13 +300,13 @@ namespace MelleLio
         #endregion
     }
 
-    public class DralanorEventArgs : EventArgs
+    public class BaeminEventArgs : EventArgs
     {
-        public DRALANOR_EVENT_TYPE event_type { get; set; }
+        public BAEMIN_EVENT_TYPE event_type { get; set; }
         public string msg { get; set; }
     }
 
-    public class DralanorOrderInfo
+    public class BaeminOrderInfo
     {
         //0. 주문번호
         public string AOrderNo { get; set; }

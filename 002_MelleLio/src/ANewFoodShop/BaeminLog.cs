@@ -1,5 +1,4 @@
 using MelleLio.proxy;
-using LorbenexTrans.Framework.LorbenexCurl;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
