@@ -11,6 +11,8 @@
 #include <string.h>
 #include <unistd.h>
 
+intptr_t MonoFileHandle(const char *path); /* kernel32_mono.c: a handle Mono's FileStream takes */
+
 intptr_t CreateFile(const char *name, unsigned access, unsigned share, void *security,
                     unsigned creation, unsigned flags, void *template_file)
 {
@@ -23,6 +25,9 @@ intptr_t CreateFile(const char *name, unsigned access, unsigned share, void *sec
         snprintf(path, sizeof path, "%s/%s", dir ? dir : ".", slot + strlen("mailslot\\"));
         fd = open(path, O_WRONLY | O_APPEND | O_CREAT, 0644);
     } else {
+        intptr_t handle = MonoFileHandle(name);
+        if (handle != -2)
+            return handle;
         fd = open(name, O_WRONLY | O_CREAT, 0644);
     }
     return fd < 0 ? (intptr_t)-1 : (intptr_t)fd;
