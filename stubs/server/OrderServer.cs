@@ -94,7 +94,7 @@ namespace StubServer
                 return Recv(type, None, 200, "FAIL" + FS + "등록되지 않은 가맹점입니다");
             int no = Rows(ORDERS).Count + 1;
             string pay = f[15] == "9" ? "선결제" : f[15] == "7" ? "현장카드" : "현장현금";
-            string address1 = string.Join(" ", new[] { f[4], f[5], f[6], f[7] }.Where(s => s.Trim().Length > 0));
+            string address1 = string.Join(" ", new[] { f[4], f[5], f[6], f[7] }.Select(s => s.Trim()).Where(s => s.Length > 0));
             Record(ORDERS, string.Join("\t", f[1], f[2], f[30] == "BAEMIN_ATA" ? "배달의민족" : f[30], f[33], "대기", address1, f[8].Trim(), f[14], f[9], f[3], pay));
             return Recv(type, new[] { new[] { no.ToString(), f[1], f[2], f[33], DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") } }, 100, "OK" + FS + "등록되었습니다");
         }

@@ -34,6 +34,7 @@ namespace Tests.MelleLio
             Environment.SetEnvironmentVariable("BAEMIN_STUB_ORDERS", Orders);
             Environment.SetEnvironmentVariable("BAEMIN_STUB_KEY", Key);
             Environment.SetEnvironmentVariable("BAEMIN_STUB_RECORD", Records);
+            Assert.NotNull(StubServer.DataDir); // the order server, api-center and Kakao are up
         }
 
         /// <summary>A BaeminOrder with the settings FoodShop hands in before initService.</summary>
@@ -63,9 +64,10 @@ namespace Tests.MelleLio
         public static int Feed(string no, string road, string addr, string detail = "101동 1001호", string phone = "01012345678",
             string lat = "37.5650", string lon = "126.9800", int amount = 18000, int pay = 2, string memo = "문 앞에 놓아주세요")
         {
+            long mark = Mark(Records);
             File.AppendAllText(Orders, string.Join("\t", "ORDER", no, road, addr, detail, phone, lat, lon, "치킨 1", 1, amount, pay, memo) + "\n");
             string line = null;
-            Until(() => (line = File.ReadAllLines(Records).LastOrDefault(l => l.StartsWith("NEW\t" + no + "\t"))) != null);
+            Until(() => (line = Since(Records, mark).Split('\n').FirstOrDefault(l => l.StartsWith("NEW\t" + no + "\t"))) != null);
             return int.Parse(line.Split('\t')[2]);
         }
 
