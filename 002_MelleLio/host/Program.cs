@@ -1,7 +1,8 @@
 /*
  * MelleLio's example host: FoodShop's part and no more. It reads the shop's settings from its
- * App.config, hands them to BaeminOrder, prints every BaeminEvent, calls initService and
- * StartService, and on Enter calls FinishService and Dispose.
+ * App.config, hands them to BaeminOrder, prints every BaeminEvent, calls initService,
+ * StartService and StartCallbackService (the push hub of its config), and on Enter calls
+ * FinishService and Dispose.
  */
 using System;
 using System.Collections.Specialized;
@@ -25,6 +26,7 @@ namespace MelleLioHost
                 order.BaeminEvent += (sender, e) => Console.WriteLine("[" + e.event_type + "] " + e.msg);
                 Console.WriteLine("initService: " + order.initService());
                 Console.WriteLine("StartService: " + order.StartService());
+                order.StartCallbackService(order.cccode, order.shop_cd, order.ID);
                 Console.WriteLine("Enter stops.");
                 Console.ReadLine();
                 order.FinishService();
