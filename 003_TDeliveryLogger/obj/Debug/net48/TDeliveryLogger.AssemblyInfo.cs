@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("TDeliveryLogger")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+7af0e4eb1dff4cb1329e101cebc7709fbfb49bfe")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+121da957a1211dea1505a9dbc4e6526ef1092258")]
 [assembly: System.Reflection.AssemblyProductAttribute("TDeliveryLogger")]
 [assembly: System.Reflection.AssemblyTitleAttribute("TDeliveryLogger")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
