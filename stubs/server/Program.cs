@@ -5,6 +5,7 @@
  * Usage: mono Server.exe DATADIR PREFIX... where each PREFIX is an HttpListener prefix such as
  * http://+:18080/ or a net.tcp:// address for the push hub. A request path /A/B calls the handler
  * method A_B(query, body) of the partial class Server; every request is appended to requests.log.
+ * With STUB_SERVER_PARENT_PID set (as the tests start it), it ends when that process has ended.
  */
 using System;
 using System.Collections.Generic;
@@ -40,6 +41,9 @@ namespace StubServer
                     listener.Prefixes.Add(prefix);
             }
             listener.Start();
+            string parent = Environment.GetEnvironmentVariable("STUB_SERVER_PARENT_PID");
+            if (parent != null)
+                new Thread(() => { while (File.Exists("/proc/" + parent + "/stat")) Thread.Sleep(500); Environment.Exit(0); }) { IsBackground = true }.Start();
             Console.WriteLine("ready");
             while (true)
             {
@@ -88,7 +92,7 @@ namespace StubServer
         /// <summary>Appends one line to a record file in the data folder.</summary>
         public static void Record(string file, string line)
         {
-            File.AppendAllText(Path.Combine(DataDir, file), line.Replace("\r", "").Replace("\n", "\\n") + "\n", Encoding.UTF8);
+            File.AppendAllText(Path.Combine(DataDir, file), line.Replace("\r", "").Replace("\n", "\\n") + "\n", new UTF8Encoding(false));
         }
 
         /// <summary>The rows of a tab-separated data file; blank lines and lines starting with # are skipped.</summary>

@@ -53,9 +53,9 @@ namespace Tests.Support
                 string.Format("\"{0}\" \"{1}\" http://+:18080/ http://+:11002/ http://+:80/ {2}", Path.Combine(bin, "Server.exe"), dir, HubAddress))
             {
                 UseShellExecute = false,
-                RedirectStandardOutput = true
+                RedirectStandardOutput = true,
+                EnvironmentVariables = { { "STUB_SERVER_PARENT_PID", Process.GetCurrentProcess().Id.ToString() } }
             });
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { p.Kill(); } catch { } };
             string line;
             while ((line = p.StandardOutput.ReadLine()) != null && line != "ready") { }
             if (line == null)
