@@ -57,7 +57,7 @@ namespace mivaNix
 
         private void WriteLog(DateTime time, string sText)
         {
-            m_tbLog.BeginInvoke(new MethodInvoker(() => m_tbLog.AppendText(time.ToString("[HH:mm:ss] ") + sText + Environment.NewLine)));
+            m_Form.BeginInvoke(new MethodInvoker(() => m_tbLog.AppendText(time.ToString("[HH:mm:ss] ") + sText + Environment.NewLine)));
         }
     }
 }

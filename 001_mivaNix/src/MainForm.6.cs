@@ -27,7 +27,6 @@ namespace mivaNix
             m_handle = this.Handle;
             m_btReadTxt.Visible = false;
             m_cb_PresetList.Items.AddRange(new object[] { "추가 할 서버 필터를 선택하세요.", "Preset1", "PresetLotte", "PresetFoodTech", "PresetKyochon", "PresetYoGiYoPC" });
-            m_cb_PresetList.SelectedIndex = 0;
 
             CurrentMonitors = new ArrayList();
             RefreshDevices();

@@ -38,7 +38,7 @@ namespace Interop.hhdspmcLib
         {
             this.sink = sink;
             state = State();
-            timer = new Timer(_ => { string now = State(); if (now != state) { state = now; sink.OnChange(); } }, null, 1000, 1000);
+            timer = new Timer(_ => Poll(), null, 1000, 1000);
         }
 
         public Device[] Devices
@@ -48,6 +48,22 @@ namespace Interop.hhdspmcLib
                 return (Environment.GetEnvironmentVariable("HHDSPMC_STUB_PORTS") ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
                     .Select(p => p.Split(new[] { '=' }, 2))
                     .Select(p => new Device { Name = "Serial port stand-in (" + p[0] + ")", Port = p[0], Path = p[1] }).ToArray();
+            }
+        }
+
+        void Poll()
+        {
+            string now = State();
+            if (now == state)
+                return;
+            state = now;
+            try
+            {
+                sink.OnChange();
+            }
+            catch (Exception)
+            {
+                // a sink that has gone away (a closed window) misses the news, as with COM
             }
         }
 
@@ -114,22 +130,26 @@ namespace Interop.hhdspmcLib
         uint Writer()
         {
             string target = System.IO.Path.GetFullPath(ConnectedDevice.Path);
-            foreach (string proc in Directory.GetDirectories("/proc").Where(d => System.IO.Path.GetFileName(d).All(char.IsDigit)))
+            foreach (string fd in Directory.GetDirectories("/proc").Where(d => System.IO.Path.GetFileName(d).All(char.IsDigit)).SelectMany(FdsOf))
             {
                 try
                 {
-                    foreach (string fd in Directory.GetFiles(proc + "/fd"))
-                    {
-                        StringBuilder link = new StringBuilder(4096);
-                        int len = readlink(fd, link, link.Capacity);
-                        string flags = File.ReadAllLines(proc + "/fdinfo/" + System.IO.Path.GetFileName(fd)).First(l => l.StartsWith("flags:")).Substring(6).Trim();
-                        if (len > 0 && link.ToString(0, len) == target && (Convert.ToInt32(flags, 8) & 3) != 0)
-                            return uint.Parse(System.IO.Path.GetFileName(proc));
-                    }
+                    StringBuilder link = new StringBuilder(4096);
+                    int len = readlink(fd, link, link.Capacity);
+                    if (len <= 0 || link.ToString(0, len) != target)
+                        continue;
+                    string flags = File.ReadAllLines(fd.Replace("/fd/", "/fdinfo/")).First(l => l.StartsWith("flags:")).Substring(6).Trim();
+                    if ((Convert.ToInt32(flags, 8) & 3) != 0)
+                        return uint.Parse(fd.Split('/')[2]);
                 }
                 catch (Exception) { }
             }
             return 0;
+        }
+
+        static IEnumerable<string> FdsOf(string proc)
+        {
+            try { return Directory.GetFiles(proc + "/fd"); } catch (Exception) { return new string[0]; }
         }
 
         [DllImport("libc")] static extern int open(string path, int flags);

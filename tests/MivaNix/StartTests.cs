@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.MivaNix
+{
+    /// <summary>Issue 3: mivaNix starts as FoodShop starts it, monitors its port, answers FoodShop's messages.</summary>
+    [Collection("mivaNix")]
+    public class StartTests
+    {
+        const int UM_AUTO_RECEIPT_FILTER_SETTING = 0x400 + 1500, UM_EXIT_HHD = 0x400 + 1900;
+        readonly MivaNixApp app;
+
+        public StartTests(MivaNixApp app) { this.app = app; }
+
+        string[] Row(string port)
+        {
+            return app.Ui(() => app.Get<ListView>("m_listView_PortInfo").Items.Cast<ListViewItem>()
+                .Where(i => i.SubItems[1].Text == port).Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()).FirstOrDefault());
+        }
+
+        string TabLog()
+        {
+            return app.Ui(() => string.Concat(app.Get<TabControl>("m_TabControl_COMPort").TabPages.Cast<TabPage>().Select(p => p.Text + ":" + p.Controls[0].Text)));
+        }
+
+        [Fact]
+        public void Start_ListsPortsMonitorsTheArgumentPortAndStaysHidden()
+        {
+            Assert.Equal(new[] { "COM3", "Y", "Y" }, Row("COM3").Skip(1));
+            Assert.Equal("N", Row("COM4")[3]);
+            Assert.StartsWith("COM3:", TabLog());
+            Assert.True(app.Ui(() => app.Get<RadioButton>("m_rb_NotUseServerFilter").Checked));
+            Assert.True(app.Ui(() => app.Get<Button>("m_btReadTxt").Visible));
+            Assert.Contains("Start Monitoring -> COM3", app.Log());
+        }
+
+        [Fact]
+        public void Monitoring_WritesReachTheQueueWithTheWriterAndTwoQuietSecondsMakeOneBatch()
+        {
+            string writer = System.Diagnostics.Process.GetCurrentProcess().ProcessName + ".exe";
+            app.Write("AB");
+            Thread.Sleep(700);
+            app.Write("CD");
+            Thread.Sleep(700);
+            app.Write("EF");
+            Assert.True(MivaNixApp.WaitFor(() => app.Log().Contains("->  65 66 67 68 69 70 \n") || app.Log().Contains("->  65 66 67 68 69 70 \r\n")));
+            Assert.Contains("Received Serial Data from " + writer, app.Log());
+            Assert.Contains("Write 2 bytes : " + writer, TabLog());
+        }
+
+        [Fact]
+        public void PortList_RefreshesOnChange_StartStopClearLog_DeviceEventsOnlyWhenViewed()
+        {
+            string com4 = Path.Combine(app.Dir, "com4");
+            File.WriteAllText(com4, "");
+            Assert.True(MivaNixApp.WaitFor(() => Row("COM4")[2] == "Y"));
+            File.Delete(com4);
+
+            app.Ui(() => app.Get<CheckBox>("m_cbViewDeviceEventLog").Checked = false);
+            app.Write("x");
+            Assert.True(MivaNixApp.WaitFor(() => TabLog().Contains("Write 1 bytes")));
+            Assert.DoesNotContain("Open COM3", TabLog());
+            app.Call("Button_ClearLog_Click", null, null);
+            Assert.Equal("COM3:", TabLog());
+            app.Ui(() => app.Get<CheckBox>("m_cbViewDeviceEventLog").Checked = true);
+            Assert.Contains("ViewDeviceEventLog=Y", app.Ini);
+            app.Write("y");
+            Assert.True(MivaNixApp.WaitFor(() => TabLog().Contains("Open COM3")));
+            app.Ui(() => app.Get<CheckBox>("m_cbViewDeviceEventLog").Checked = false);
+
+            app.Call("Button_StopMon_Click", null, null);
+            Assert.Equal("", TabLog());
+            Assert.Equal("N", Row("COM3")[3]);
+            app.Call("Button_StartMon_Click", null, null);
+            Assert.Equal("Y", Row("COM3")[3]);
+        }
+
+        [Fact]
+        public void Messages_ShowSettings_UserCloseOnlyHides()
+        {
+            app.Send(UM_AUTO_RECEIPT_FILTER_SETTING);
+            Assert.Equal(1.0, app.Ui(() => app.Form.Opacity));
+            Assert.True(app.Ui(() => app.Form.ShowInTaskbar));
+            app.Ui(() => app.Form.Close());
+            Assert.Equal(0.0, app.Ui(() => app.Form.Opacity));
+            Assert.False(app.Ui(() => app.Form.IsDisposed || app.Form.ShowInTaskbar));
+
+        }
+
+        [Fact]
+        public void FilterKind_RadiosWriteServerFlagAndSwitchTheUi()
+        {
+            app.Ui(() => app.Get<RadioButton>("m_rb_UseServerFilter").Checked = true);
+            Assert.Contains("SERVER=Y", app.Ini);
+            Assert.True(app.Form.GetINISettings.bUseServerFilter);
+            Assert.True(app.Ui(() => app.Get<GroupBox>("m_gb_PresetAddRemove").Visible));
+
+            File.WriteAllText(Path.Combine(app.Dir, "filter2.ini"), "[TARGET]\nTARGET=두번째\n");
+            app.Ui(() => app.Get<RadioButton>("m_rb_NotUseServerFilter").Checked = true);
+            Assert.Contains("SERVER=N", app.Ini);
+            Assert.False(app.Form.GetINISettings.bUseServerFilter);
+            Assert.False(app.Ui(() => app.Get<GroupBox>("m_gb_PresetAddRemove").Visible));
+            Assert.Equal("두번째", app.Get<System.Collections.Generic.List<mivaNix.FILTERS>>("m_listFilterInfo")[1].target);
+        }
+
+        [Fact]
+        public void PortPassSettings_SaveTheKindPortAndBaudAndHandThemBack()
+        {
+            // a key that Windows has (PLAN.md): PortPassForm lists the LPT ports from it
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"HARDWARE\DEVICEMAP\PARALLEL PORTS").SetValue(@"\Device\Parallel0", @"\DosDevices\LPT1");
+            app.Ui(() => { app.Get<Button>("m_bt_PortPassSetting").BeginInvoke(new Action(() => app.Get<Button>("m_bt_PortPassSetting").PerformClick())); return 0; });
+            Form dialog = null;
+            Assert.True(MivaNixApp.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f is mivaNix.PortPassForm && f.Visible)) != null));
+            dialog.Invoke(new Action(() =>
+            {
+                ComboBox type = (ComboBox)dialog.GetType().GetField("m_cb_PortPassType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
+                type.SelectedIndex = 1;
+                ((Button)dialog.GetType().GetField("m_bt_Save", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog)).BeginInvoke(new Action(() =>
+                    ((Button)dialog.GetType().GetField("m_bt_Save", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog)).PerformClick()));
+            }));
+            Assert.Contains("포트패스 정보가 저장", MivaNixApp.Box());
+            Assert.Contains("PortPass=U", app.Ini);
+            Assert.Contains("PortPassPort=4800", app.Ini);
+            Assert.Equal(4800, app.Form.GetINISettings.nPortPass_PortBaud);
+            mivaNix.MainForm.INI_SETTINGS settings = app.Form.GetINISettings;
+            settings.sUsePortPassType = "N";
+            app.Form.SetINISettings(settings);
+        }
+    }
+}
