@@ -2,7 +2,8 @@
  * Stand-in (PLAN.md, stubs/server) for mivaNix's receipt server (FoodShop.ini HHD_SERVER). It does
  * not parse receipts by presets: SetPortData turns the decimal bytes back into text and answers the
  * labelled lines it finds ("label : value") as subjects 0 to 5 (address, amount, detail, memo,
- * phone, payment); SetPreset and GetShopFilter keep each shop's presets in receipt_presets.txt;
+ * phone, payment); SetPreset and GetShopFilter keep each shop's presets in receipt_presets.txt
+ * (GetShopFilter lists Preset1 as "ps1", the name SetDefaultServerFilter looks for and removes);
  * SetShopFilter keeps a shop's local filter in receipt_filters.txt; AddrSplitter splits an address
  * after its first part that holds a number (the building number) into addr and detail.
  */
@@ -62,7 +63,7 @@ namespace StubServer
             JObject request = JObject.Parse(body);
             return JsonConvert.SerializeObject(Rows("receipt_presets.txt")
                 .Where(r => r[0] == (string)request["cccode"] && r[1] == (string)request["shop_cd"])
-                .Select(r => new { filter_name = r[2] }));
+                .Select(r => new { filter_name = r[2] == "Preset1" ? "ps1" : r[2] }));
         }
 
         public static string SetShopFilter(NameValueCollection query, string body)
