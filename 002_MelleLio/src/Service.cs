@@ -120,9 +120,12 @@ namespace MelleLio
             timerServerCheck.Stop();
         }
 
+        // 가게가 허브를 떠나면 듣던 BaeminOrder도 떼어 냅니다 (Dispose는 이벤트를 직접 떼지 않음).
         public void DisConnect()
         {
             timerServerCheck.Stop();
+            ProxyEvent = null;
+            ProxyCallbackEvent = null;
             lock (sync)
             {
                 if (channel == null) return;
@@ -134,7 +137,6 @@ namespace MelleLio
                 {
                 }
                 Abort();
-                OnProxyEvent(ProxyType.Disconnected + " : " + foodShop.ShopCode);
             }
         }
 

@@ -2,9 +2,11 @@
  * Stand-in push hub (PLAN.md, stubs/server) for the IBaeminOrder service that pushes delivery
  * statuses to MelleLio: a WCF ServiceHost on net.tcp (SecurityMode.None) at the net.tcp:// address
  * given on the command line. Join keeps each shop's callback channel, SendMessageTo forwards to the
- * named shop's ReceiveToMe, SendMessage broadcasts, Leave forgets the shop and SetCompletePushOrder
- * records "cccode, shop code, sequence" in push_complete.txt in the data folder.
+ * named shop's ReceiveToMe, SendMessage broadcasts, Leave forgets the shop. It records in pushhub.txt in
+ * the data folder, tab-separated: JOIN cccode shop-code shop-id mac, LEAVE cccode shop-code and, for
+ * SetCompletePushOrder's acknowledgement, COMPLETE cccode shop-code sequence.
  */
+using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.ServiceModel;
@@ -48,6 +50,7 @@ namespace StubServer
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class PushHub : IBaeminOrder
     {
+        const string HUB_RECORD = "pushhub.txt";
         static readonly Dictionary<string, IBaeminOrderCallback> Shops = new Dictionary<string, IBaeminOrderCallback>();
         FoodShop me;
 
@@ -60,21 +63,27 @@ namespace StubServer
         {
             me = name;
             lock (Shops)
+            {
                 Shops[Key(name)] = OperationContext.Current.GetCallbackChannel<IBaeminOrderCallback>();
+                Server.Record(HUB_RECORD, "JOIN\t" + Key(name) + "\t" + name.ShopID + "\t" + name.mac_address);
+            }
             return name;
         }
 
         public void Leave()
         {
             lock (Shops)
+            {
                 Shops.Remove(Key(me));
+                Server.Record(HUB_RECORD, "LEAVE\t" + Key(me));
+            }
         }
 
         public void SendMessage(string msg)
         {
             lock (Shops)
                 foreach (IBaeminOrderCallback shop in Shops.Values)
-                    try { shop.BroadCast(me, msg); } catch (CommunicationException) { }
+                    try { shop.BroadCast(me, msg); } catch (Exception) { }
         }
 
         public void SendMessageTo(FoodShop to, string msg)
@@ -88,7 +97,7 @@ namespace StubServer
         public void SetCompletePushOrder(string msg_seq)
         {
             lock (Shops)
-                Server.Record("push_complete.txt", Key(me) + "\t" + msg_seq);
+                Server.Record(HUB_RECORD, "COMPLETE\t" + Key(me) + "\t" + msg_seq);
         }
     }
 
