@@ -134,9 +134,10 @@ namespace Interop.hhdspmcLib
             {
                 try
                 {
-                    StringBuilder link = new StringBuilder(4096);
-                    int len = readlink(fd, link, link.Capacity);
-                    if (len <= 0 || link.ToString(0, len) != target)
+                    // readlink ends the link with no NUL: its length alone says where it ends
+                    byte[] link = new byte[4096];
+                    int len = readlink(fd, link, link.Length);
+                    if (len <= 0 || Encoding.UTF8.GetString(link, 0, len) != target)
                         continue;
                     string flags = File.ReadAllLines(fd.Replace("/fd/", "/fdinfo/")).First(l => l.StartsWith("flags:")).Substring(6).Trim();
                     if ((Convert.ToInt32(flags, 8) & 3) != 0)
@@ -154,6 +155,6 @@ namespace Interop.hhdspmcLib
 
         [DllImport("libc")] static extern int open(string path, int flags);
         [DllImport("libc")] static extern int close(int fd);
-        [DllImport("libc")] static extern int readlink(string path, System.Text.StringBuilder buf, int size);
+        [DllImport("libc")] static extern int readlink(string path, byte[] buf, int size);
     }
 }

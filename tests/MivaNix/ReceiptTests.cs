@@ -132,8 +132,10 @@ namespace Tests.MivaNix
             app.Ui(() => Field<CheckBox>("m_chkViewReceiptString").Checked = true);
             try
             {
+                int before = app.Received().Length;
                 app.Write("보기\n주소 : 서울\n");
                 Assert.Contains("보기" + Environment.NewLine + "주소 : 서울", MivaNixApp.Box());
+                Assert.True(MivaNixApp.WaitFor(() => app.Received().Length > before));
             }
             finally
             {
