@@ -99,7 +99,9 @@ namespace Tests.MivaNix
             Process child = Child(dir, args);
             try
             {
-                string ok = Xdo("search --sync --name ^OK$").Split('\n')[0];
+                string ok = "";
+                // xdotool's search can fail on a window that goes while it looks: look again
+                MivaNixApp.WaitFor(() => (ok = Xdo("search --name ^OK$").Split('\n')[0]) != "", 20000);
                 Assert.NotEqual("", ok);
                 Assert.False(child.HasExited); // it waits on its box
                 Xdo("mousemove --window " + ok + " 20 10 click 1");

@@ -70,7 +70,9 @@ namespace Tests.MivaNix
                 ui.Start();
                 // the arguments and the program's folder are read by the time the INI path is set
                 WaitFor(() => form != null && form.m_sINIFilePath.Length > 0, 30000);
-                WaitFor(() => Log().Contains("Start Monitoring"), 10000);
+                // every test calls the form through Invoke: wait until it has its window and monitors
+                if (!WaitFor(() => form.IsHandleCreated && File.Exists(Logger.GetInstance.m_sLogPath) && Log().Contains("Start Monitoring"), 60000))
+                    throw new InvalidOperationException("mivaNix did not start");
             }
             else
             {
@@ -82,15 +84,22 @@ namespace Tests.MivaNix
             return form;
         }
 
-        public T Ui<T>(Func<T> f, MainForm form = null) { return (T)(form ?? Form).Invoke(f); }
-        public void Ui(Action a) { Form.Invoke(a); }
+        public T Ui<T>(Func<T> f, MainForm form = null) { return (T)Ready(form ?? Form).Invoke(f); }
+        public void Ui(Action a) { Ready(Form).Invoke(a); }
+
+        /// <summary>Mono makes the form's window anew when ShowInTaskbar changes: wait for it.</summary>
+        static MainForm Ready(MainForm form)
+        {
+            WaitFor(() => form.IsHandleCreated || form.IsDisposed, 10000);
+            return form;
+        }
 
         /// <summary>Calls one of the form's own methods on its thread.</summary>
         public object Call(string method, params object[] args) { return Call(Form, method, args); }
         public object Call(MainForm form, string method, params object[] args)
         {
             MethodInfo m = typeof(MainForm).GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return form.Invoke(new Func<object>(() => m.Invoke(form, args)));
+            return Ready(form).Invoke(new Func<object>(() => m.Invoke(form, args)));
         }
 
         public T Get<T>(string field, MainForm form = null)

@@ -42,6 +42,7 @@ namespace Tests.MivaNix
         public void Monitoring_WritesReachTheQueueWithTheWriterAndTwoQuietSecondsMakeOneBatch()
         {
             string writer = System.Diagnostics.Process.GetCurrentProcess().ProcessName + ".exe";
+            Thread.Sleep(2500); // an earlier test's last write is a batch of its own
             app.Write("AB");
             Thread.Sleep(700);
             app.Write("CD");
