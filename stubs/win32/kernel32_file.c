@@ -1,8 +1,9 @@
 /*
  * Stand-in (PLAN.md, stubs/win32) for kernel32's file calls: CreateFile, WriteFile, CloseHandle.
- * A handle is a file descriptor. A mailslot name \\.\mailslot\NAME opens, for appending, the
- * file NAME in the folder named by the setting WIN32_STUB_MAILSLOT_DIR: that file is the reading
- * end of the mailslot (FoodShop's, for FoodShop's mailslot). Any other name opens that path.
+ * A mailslot name \\.\mailslot\NAME opens, for appending, the file NAME in the folder named by
+ * the setting WIN32_STUB_MAILSLOT_DIR (a file descriptor as handle): that file is the reading end
+ * of the mailslot (FoodShop's, for FoodShop's mailslot). Any other name opens that path, under
+ * Mono through Mono's own file opening (kernel32_mono.c) so that a FileStream takes the handle.
  */
 #include <fcntl.h>
 #include <stdint.h>
