@@ -38,6 +38,13 @@ namespace Tests.MelleLio
             StartHub();
         }
 
+        /// <summary>The hub records an earlier test's one-way Leave after that test has ended: it lands first.</summary>
+        public PushTests()
+        {
+            for (long size = -1; size != Shop.Mark(HubRecord); Thread.Sleep(500))
+                size = Shop.Mark(HubRecord);
+        }
+
         static void StartHub()
         {
             hub = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" http://127.0.0.1:18092/ {2}",
