@@ -204,6 +204,29 @@ namespace Tests.MivaNix
         }
 
         [Fact]
+        public void DebugRead_No_ProcessesTheChosenFileOfDecimalBytesAsAReceipt()
+        {
+            Filter(true);
+            string file = Path.Combine(app.Dir, "receipt.txt");
+            File.WriteAllText(file, string.Concat(Encoding.UTF8.GetBytes("주문서\n주소 : 부산 해운대구 우동 1\n").Select(b => b + " "))); // as the log writes raw data
+            int before = app.Received().Length;
+            Click("m_btReadTxt");
+            Assert.StartsWith("영수증 데이터를 임의로 생성하시겠습니까?", MivaNixApp.Box(DialogResult.No));
+            Form dialog = null;
+            Assert.True(MivaNixApp.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible)) != null));
+            // Mono's OpenFileDialog: the file name box and the Open button of the dialog's owner
+            FileDialog open = (FileDialog)dialog.GetType().GetField("owner", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
+            Func<string, Control> control = name => (Control)typeof(FileDialog).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(open);
+            dialog.Invoke(new Action(() =>
+            {
+                control("fileNameComboBox").Text = file;
+                ((Button)control("openSaveButton")).PerformClick();
+            }));
+            Assert.True(MivaNixApp.WaitFor(() => app.Received().Length > before));
+            Assert.Equal("부산 해운대구 우동 1", (string)JObject.Parse(app.Received()[before][2])["주소"]);
+        }
+
+        [Fact]
         public void LocalFilterEditing_TryMethodsSaveConfirmClear_EmptyTargetShowsTheMessage()
         {
             Filter(false);

@@ -115,7 +115,7 @@ namespace Tests.MivaNix
             Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"HARDWARE\DEVICEMAP\PARALLEL PORTS").SetValue(@"\Device\Parallel0", @"\DosDevices\LPT1");
             app.Ui(() => { app.Get<Button>("m_bt_PortPassSetting").BeginInvoke(new Action(() => app.Get<Button>("m_bt_PortPassSetting").PerformClick())); return 0; });
             Form dialog = null;
-            Assert.True(MivaNixApp.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f is mivaNix.PortPassForm && f.Visible)) != null));
+            Assert.True(MivaNixApp.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f is mivaNix.PortPassForm && f.Visible && f.Text == "포트 패스 정보를 설정합니다.")) != null)); // loaded
             dialog.Invoke(new Action(() =>
             {
                 ComboBox type = (ComboBox)dialog.GetType().GetField("m_cb_PortPassType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
