@@ -127,7 +127,11 @@ namespace StubServer
                 while (true)
                 {
                     TcpClient client = listener.AcceptTcpClient();
-                    new Thread(() => Relay(client, port)) { IsBackground = true }.Start();
+                    new Thread(() =>
+                    {
+                        try { Relay(client, port); }
+                        catch (Exception) { client.Close(); } // the client went away
+                    }) { IsBackground = true }.Start();
                 }
             }) { IsBackground = true }.Start();
         }
