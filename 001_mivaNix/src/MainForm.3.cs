@@ -379,6 +379,7 @@ namespace mivaNix
                     Logger.GetInstance.WriteLog("Fail WebRequest to Server -> " + sURL);
                     MessageBox.Show(new System.Windows.Forms.Form { TopMost = true }, "서버에 로컬 필터 정보를 전송하는데 실패 했습니다.", "예시배송 영수증 접수 플러그인", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
+                response.Close();
             }
             catch (Exception ex)
             {

@@ -273,7 +273,9 @@ namespace mivaNix
 
 		private void m_cb_PresetList_DropDownClosed(object sender, EventArgs e)
 		{
+			object selectedItem = m_cb_PresetList.SelectedItem;
 			m_cb_PresetList.Items.Insert(0, "추가 할 서버 필터를 선택하세요.");
+			m_cb_PresetList.SelectedItem = selectedItem;
 			if (m_cb_PresetList.SelectedIndex == -1)
 			{
 				m_cb_PresetList.SelectedIndex = 0;

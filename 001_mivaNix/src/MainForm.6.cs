@@ -17,9 +17,19 @@ namespace mivaNix
     {
         private void MainForm_Load(object sender, EventArgs e)
         {
-            // Mono raises Load again each time ShowInTaskbar changes, as it recreates the window.
+            // Mono raises Load again each time ShowInTaskbar changes, as it recreates the window;
+            // once the children are made anew, their Designer z-order and the log tabs' layout return.
             if (sm != null)
+            {
+                BeginInvoke(new Action(() =>
+                {
+                    foreach (Control control in Controls.Cast<Control>().Reverse().ToArray())
+                        control.BringToFront();
+                    foreach (TabPage page in m_TabControl_COMPort.TabPages)
+                        page.PerformLayout();
+                }));
                 return;
+            }
             sm = new SerialMonitor(this);
             // Out of sight until FoodShop asks for the settings window (UM_AUTO_RECEIPT_FILTER_SETTING).
             this.Opacity = 0;

@@ -149,7 +149,7 @@ namespace Tests.MivaNix
             return Xdo("search --maxdepth 1 --name .").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        static string Xdo(string args)
+        internal static string Xdo(string args)
         {
             using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true }))
             {

@@ -148,7 +148,9 @@ namespace Tests.MivaNix
         {
             Filter(true);
             ComboBox list = Field<ComboBox>("m_cb_PresetList");
-            app.Ui(() => list.SelectedIndex = 2);
+            app.Call("m_cb_PresetList_DropDown", null, null); // picked from the open list
+            app.Ui(() => list.SelectedItem = "PresetLotte");
+            app.Call("m_cb_PresetList_DropDownClosed", null, null);
             Click("m_bt_AddPrest");
             Assert.Equal("서버 필터 등록을 성공하였습니다.\r\n필터 이름 : PresetLotte", MivaNixApp.Box());
             Assert.Contains("CC01\tSHOP01\tPresetLotte", Tests.Support.StubServer.Read("receipt_presets.txt"));
@@ -280,6 +282,20 @@ namespace Tests.MivaNix
             {
                 app.Ui(() => app.Form.Close());
             }
+        }
+
+        [Fact]
+        public void SaveLocalFilter_ThreeTimes_TheReceiptServerStillAnswers()
+        {
+            Filter(false);
+            app.Ui(() => { Field<RadioButton>("m_rb_SelectFilter01").Checked = true; Field<TextBox>("m_tb_Target").Text = "가게주문"; });
+            for (int i = 0; i < 3; i++)
+            {
+                Click("m_bt_SaveLocalFilter");
+                Assert.Equal("로컬 필터 정보 저장이 완료되었습니다.", MivaNixApp.Box());
+            }
+            Filter(true);
+            Assert.Equal("서울 중구 세종대로 110", (string)Receipt("주문서\n주소 : 서울 중구 세종대로 110\n")["주소"]);
         }
 
         [Fact]

@@ -83,9 +83,15 @@ namespace Tests.MivaNix
         [Fact]
         public void Messages_ShowSettings_UserCloseOnlyHides()
         {
+            app.Ui(() => app.Get<RadioButton>("m_rb_NotUseServerFilter").Checked = true);
             app.Send(UM_AUTO_RECEIPT_FILTER_SETTING);
             Assert.Equal(1.0, app.Ui(() => app.Form.Opacity));
             Assert.True(app.Ui(() => app.Form.ShowInTaskbar));
+            // the window made anew: a mouse click at the Save button's point reaches it, the log tab fills its page
+            System.Drawing.Rectangle save = app.Ui(() => app.Get<Button>("m_bt_SaveLocalFilter").Bounds);
+            BranchTests.Xdo(string.Format("mousemove --window {0} {1} {2} click 1", app.Ui(() => (long)app.Form.Handle), save.X + save.Width / 2, save.Y + save.Height / 2));
+            Assert.NotNull(MivaNixApp.Box());
+            Assert.True(app.Ui(() => app.Get<TabControl>("m_TabControl_COMPort").TabPages.Cast<TabPage>().All(p => p.Controls[0].Height == p.ClientSize.Height)));
             app.Ui(() => app.Form.Close());
             Assert.Equal(0.0, app.Ui(() => app.Form.Opacity));
             Assert.False(app.Ui(() => app.Form.IsDisposed || app.Form.ShowInTaskbar));
