@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/baemin) for the Baemin PC program's app-to-app DLL that BaeminOrder
+ * Stand-in (README.md, stubs/baemin) for the Baemin PC program's app-to-app DLL that BaeminOrder
  * imports. Strings are UTF-16 (LPWStr), as the callbacks' marshalling has them. Settings:
  *   BAEMIN_STUB_ORDERS  the program's order source, a FIFO or a file; the program runs while it exists.
  *                       Each line written to it after InitializeService is one event, tab-separated:

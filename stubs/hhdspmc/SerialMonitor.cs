@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/hhdspmc) for HHD's serial port monitoring control (Interop.hhdspmcLib):
+ * Stand-in (README.md, stubs/hhdspmc) for HHD's serial port monitoring control (Interop.hhdspmcLib):
  * only SerialMonitor, Device and Monitoring, with the members mivaNix calls. Built into mivaNix,
  * beside the interop types of Global.cs and HHD.cs. The ports are named by the setting
  * HHDSPMC_STUB_PORTS, "COM3=/path/to/fifo;COM4=/dev/pts/5": each is backed by a FIFO or tty that a

@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/server) for api-center (api-center.example:11002): a call center's
+ * Stand-in (README.md, stubs/server) for api-center (api-center.example:11002): a call center's
  * settings (data/callcenters.txt), the Baemin order log (recorded in baeminlog.txt) and the
  * address service ANewFoodShopAPI asks (from data/addresses.txt and pois.txt).
  */

@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/server) for Kakao's local API, coord2address: the address of data/
+ * Stand-in (README.md, stubs/server) for Kakao's local API, coord2address: the address of data/
  * addresses.txt nearest to x (longitude), y (latitude), within 300 m, in Kakao's answer form.
  */
 using System.Collections.Specialized;

@@ -1,5 +1,5 @@
 /*
- * Stand-in order server (PLAN.md, stubs/server) for BaeminOrder's calls: address look-up, POIs and
+ * Stand-in order server (README.md, stubs/server) for BaeminOrder's calls: address look-up, POIs and
  * destination aliases (GetAreaList), areas, distance and fares (GetMoney), order registration
  * (SetPacket Type=242, into the order store orders.txt) and the Kakao key (PST_GET_MAP_KEY).
  * Data files: addresses.txt, pois.txt, aliases.txt, areas.txt, fares.txt, mapkey.txt (each says

@@ -1,5 +1,5 @@
 /*
- * Stand-in order server (PLAN.md, stubs/server): the shop's order store, data/orders.txt, one order
+ * Stand-in order server (README.md, stubs/server): the shop's order store, data/orders.txt, one order
  * a line: cccode, shop code, program, order no, status, address1, address2, amount, memo, telno,
  * pay method (tab-separated). GetOrderList answers one shop's orders of a status group.
  */

@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/server) for the servers the parts call: the receipt server, the order
+ * Stand-in (README.md, stubs/server) for the servers the parts call: the receipt server, the order
  * server, api-center, Kakao's local API and the push hub. It is not those servers: each answer is
  * computed from the request and the data files in the folder named by the first argument.
  * Usage: mono Server.exe DATADIR PREFIX... where each PREFIX is an HttpListener prefix such as

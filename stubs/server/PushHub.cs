@@ -1,5 +1,5 @@
 /*
- * Stand-in push hub (PLAN.md, stubs/server) for the IBaeminOrder service that pushes delivery
+ * Stand-in push hub (README.md, stubs/server) for the IBaeminOrder service that pushes delivery
  * statuses to MelleLio: a WCF ServiceHost on net.tcp (SecurityMode.None) at the net.tcp:// address
  * given on the command line, reached through a relay (see Relay). Join keeps each shop's callback
  * channel, SendMessageTo forwards to the named shop's ReceiveToMe, SendMessage broadcasts, Leave

@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/server) for mivaNix's receipt server (FoodShop.ini HHD_SERVER). It does
+ * Stand-in (README.md, stubs/server) for mivaNix's receipt server (FoodShop.ini HHD_SERVER). It does
  * not parse receipts by presets: SetPortData turns the decimal bytes back into text and answers the
  * labelled lines it finds ("label : value") as subjects 0 to 5 (address, amount, detail, memo,
  * phone, payment); SetPreset and GetShopFilter keep each shop's presets in receipt_presets.txt

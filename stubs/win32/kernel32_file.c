@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/win32) for kernel32's file calls: CreateFile, WriteFile, CloseHandle.
+ * Stand-in (README.md, stubs/win32) for kernel32's file calls: CreateFile, WriteFile, CloseHandle.
  * A mailslot name \\.\mailslot\NAME opens, for appending, the file NAME in the folder named by
  * the setting WIN32_STUB_MAILSLOT_DIR (a file descriptor as handle): that file is the reading end
  * of the mailslot (FoodShop's, for FoodShop's mailslot). Any other name opens that path, under

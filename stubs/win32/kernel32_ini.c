@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/win32) for kernel32's SetErrorMode and the INI calls
+ * Stand-in (README.md, stubs/win32) for kernel32's SetErrorMode and the INI calls
  * GetPrivateProfileString / WritePrivateProfileString, which read and write real INI files
  * ([section] lines, key=value lines; section and key names compare case-insensitively). Under
  * Mono the strings are UTF-8 (LPStr), so the INI files are UTF-8.

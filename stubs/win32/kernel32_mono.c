@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/win32) helper for kernel32's CreateFile under Mono: Mono's FileStream
+ * Stand-in (README.md, stubs/win32) helper for kernel32's CreateFile under Mono: Mono's FileStream
  * takes only handles that Mono itself opened, not a bare file descriptor, so a path that is not a
  * mailslot (an LPT port name such as "LPT1:") is opened for writing through Mono's own file
  * opening (System.IO.MonoIO.Open), found in the running process. Returns -2 outside Mono.

@@ -1,5 +1,5 @@
 /*
- * Stand-in (PLAN.md, stubs/win32) for user32's SendMessageTimeout. The receiving window is
+ * Stand-in (README.md, stubs/win32) for user32's SendMessageTimeout. The receiving window is
  * FoodShop's, which is not here: a WM_COPYDATA message is appended to the file named by the
  * setting WIN32_STUB_COPYDATA_FILE, one line a message: hwnd, dwData and the string, separated by
  * tabs, with \, \r and \n in the string written as \\, \r and \n. The message counts as handled.

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.MivaNix
 {
-    /// <summary>Issue 4: receipts written to the monitored port become orders for FoodShop; the settings window's jobs.</summary>
+    /// <summary>Receipts written to the monitored port become orders for FoodShop; the settings window's jobs.</summary>
     [Collection("mivaNix")]
     public class ReceiptTests
     {

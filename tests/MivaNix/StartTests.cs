@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.MivaNix
 {
-    /// <summary>Issue 3: mivaNix starts as FoodShop starts it, monitors its port, answers FoodShop's messages.</summary>
+    /// <summary>mivaNix starts as FoodShop starts it, monitors its port, answers FoodShop's messages.</summary>
     [Collection("mivaNix")]
     public class StartTests
     {
@@ -117,7 +117,7 @@ namespace Tests.MivaNix
         [Fact]
         public void PortPassSettings_SaveTheKindPortAndBaudAndHandThemBack()
         {
-            // a key that Windows has (PLAN.md): PortPassForm lists the LPT ports from it
+            // a key that Windows has (README.md): PortPassForm lists the LPT ports from it
             Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"HARDWARE\DEVICEMAP\PARALLEL PORTS").SetValue(@"\Device\Parallel0", @"\DosDevices\LPT1");
             app.Ui(() => { app.Get<Button>("m_bt_PortPassSetting").BeginInvoke(new Action(() => app.Get<Button>("m_bt_PortPassSetting").PerformClick())); return 0; });
             Form dialog = null;
