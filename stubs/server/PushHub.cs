@@ -12,45 +12,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Threading;
+using MelleLio;
+using MelleLio.proxy;
 
 namespace StubServer
 {
-    // the wire names of MelleLio's proxy.cs contract and its FoodShop
-    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/MelleLio")]
-    public class FoodShop
-    {
-        [DataMember] public string CCCode { get; set; }
-        [DataMember] public string ShopCode { get; set; }
-        [DataMember] public string ShopID { get; set; }
-        [DataMember] public string mac_address { get; set; }
-    }
-
-    [ServiceContract(CallbackContract = typeof(IBaeminOrderCallback), SessionMode = SessionMode.Required)]
-    public interface IBaeminOrder
-    {
-        [OperationContract(Action = "http://tempuri.org/IBaeminOrder/Join", ReplyAction = "http://tempuri.org/IBaeminOrder/JoinResponse")]
-        FoodShop Join(FoodShop name);
-        [OperationContract(IsOneWay = true, IsTerminating = true, IsInitiating = false, Action = "http://tempuri.org/IBaeminOrder/Leave")]
-        void Leave();
-        [OperationContract(IsOneWay = true, IsInitiating = false, Action = "http://tempuri.org/IBaeminOrder/SendMessage")]
-        void SendMessage(string msg);
-        [OperationContract(IsOneWay = true, IsInitiating = false, Action = "http://tempuri.org/IBaeminOrder/SendMessageTo")]
-        void SendMessageTo(FoodShop to, string msg);
-        [OperationContract(IsOneWay = true, IsInitiating = false, Action = "http://tempuri.org/IBaeminOrder/SetCompletePushOrder")]
-        void SetCompletePushOrder(string msg_seq);
-    }
-
-    public interface IBaeminOrderCallback
-    {
-        [OperationContract(IsOneWay = true, Action = "http://tempuri.org/IBaeminOrder/BroadCast")]
-        void BroadCast(FoodShop sender, string message);
-        [OperationContract(IsOneWay = true, Action = "http://tempuri.org/IBaeminOrder/ReceiveToMe")]
-        void ReceiveToMe(FoodShop sender, string message);
-    }
-
     /// <summary>One instance per joined client's session; the shops are shared.</summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class PushHub : IBaeminOrder
