@@ -103,8 +103,6 @@ namespace mivaNix
 
         private void Button_StopMon_Click(object sender, EventArgs e)
         {
-            if (CurrentMonitors == null)
-                return;
             foreach (Monitoring monitoring in CurrentMonitors)
             {
                 monitoring.monitor.Disconnect();

@@ -245,23 +245,25 @@ namespace MelleLio
 
         // 배민 PC 프로그램의 App to App 연동 DLL
         private const string BAEMIN_DLL = "BaeminApp.dll";
-        [DllImport(BAEMIN_DLL)] private static extern bool IsBaeminRunning();
-        [DllImport(BAEMIN_DLL)] private static extern bool RegisterNewDeliveryFunction(TOnNewDeliveryFunc func);
-        [DllImport(BAEMIN_DLL)] private static extern bool RegisterStatusChangedFunction(TOnStatusChangedProc proc);
-        [DllImport(BAEMIN_DLL)] private static extern bool RegisterDisconnectedFunction(TOnDisconnectedProc proc);
-        [DllImport(BAEMIN_DLL, CharSet = CharSet.Unicode)] private static extern int InitializeService(string AKey);
-        [DllImport(BAEMIN_DLL)] private static extern int FinalizeService();
-        [DllImport(BAEMIN_DLL, CharSet = CharSet.Unicode)] private static extern int SetDeliveryCompleted(string AOrderNo);
-        [DllImport(BAEMIN_DLL, CharSet = CharSet.Unicode)] private static extern int UpDateDeliveryStatus(string AOrderCode, int AStatus, string ARiderCode, string AText, int ANumber);
+        [DllImport(BAEMIN_DLL)]
+        private static extern bool IsBaeminRunning();
+        [DllImport(BAEMIN_DLL)]
+        private static extern bool RegisterNewDeliveryFunction(TOnNewDeliveryFunc func);
+        [DllImport(BAEMIN_DLL)]
+        private static extern bool RegisterStatusChangedFunction(TOnStatusChangedProc proc);
+        [DllImport(BAEMIN_DLL)]
+        private static extern bool RegisterDisconnectedFunction(TOnDisconnectedProc proc);
+        [DllImport(BAEMIN_DLL, CharSet = CharSet.Unicode)]
+        private static extern int InitializeService(string AKey);
+        [DllImport(BAEMIN_DLL)]
+        private static extern int FinalizeService();
+        [DllImport(BAEMIN_DLL, CharSet = CharSet.Unicode)]
+        private static extern int SetDeliveryCompleted(string AOrderNo);
+        [DllImport(BAEMIN_DLL, CharSet = CharSet.Unicode)]
+        private static extern int UpDateDeliveryStatus(string AOrderCode, int AStatus, string ARiderCode, string AText, int ANumber);
 
         #endregion
 
-        #region Order Library Static Value
-
-        // 콜백은 DLL이 들고 있는 동안 살아 있어야 함
-        private static TOnNewDeliveryFunc s_newDeliveryFunc;
-        private static TOnStatusChangedProc s_statusChangedProc;
-        private static TOnDisconnectedProc s_disconnectedProc;
         private Dictionary<string, BaeminOrderInfo> todayOrder;
         private bool m_bUsePOIINFO;
         private System.Timers.Timer timerBaeminShopApp;
@@ -272,6 +274,13 @@ namespace MelleLio
         public string BAEMIN_KEY = "", sServerURL = "", cccode = "", shop_cd = "", ID = "", shop_name = "", m_sMCode = "";
         public string shop_lon = "", shop_lat = "", shop_dist_calc_type = "", shop_rounding_type = "", user_addr_type = "";
         public int shop_cost_rate, shop_delivery_distance;
+
+        #region Order Library Static Value
+
+        // 콜백은 DLL이 들고 있는 동안 살아 있어야 함
+        private static TOnNewDeliveryFunc s_newDeliveryFunc;
+        private static TOnStatusChangedProc s_statusChangedProc;
+        private static TOnDisconnectedProc s_disconnectedProc;
 
         private enum DRALANOR_DELIVERY_STATUS : int
         {

@@ -5,12 +5,11 @@ using System.Net.Sockets;
 using System.ServiceModel;
 using MelleLio.Services;
 using MelleLio.proxy;
+using System;
+using System.Runtime.Serialization;
 
 namespace MelleLio
 {
-    using System;
-    using System.Runtime.Serialization;
-
     /// <summary>
     /// 푸시 허브(proxy.IBaeminOrder)에 참여하는 가게 정보 입니다.
     /// </summary>
@@ -143,7 +142,6 @@ namespace MelleLio
         public void SetCompletePushOrder(string seq, UPDATE_TYPE type)
         {
             channel.SetCompletePushOrder(seq);
-            OnProxyEvent("SetCompletePushOrder " + seq + " : " + type);
         }
 
         public void BroadCast(FoodShop sender, string message)

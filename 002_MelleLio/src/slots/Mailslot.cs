@@ -49,7 +49,7 @@ namespace MelleLio.slots
         {
             byte[] bytes = Encoding.Default.GetBytes(text);
             uint written;
-            return handle != INVALID_HANDLE_VALUE && WriteFile(handle, bytes, (uint)bytes.Length, out written, IntPtr.Zero);
+            return WriteFile(handle, bytes, (uint)bytes.Length, out written, IntPtr.Zero);
         }
 
         public void Dispose()

@@ -85,8 +85,5 @@ namespace TDeliveryLogger.WorkingClass
     public class RECV_TYPE
     {
         public string Data { get; set; }
-        public string Result_Msg { get; set; }
-        public int Result_Type { get; set; }
-        public int Type { get; set; }
     }
 }
