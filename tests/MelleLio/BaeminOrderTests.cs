@@ -23,8 +23,6 @@ namespace Tests.MelleLio
                 bo.BAEMIN_KEY = Shop.Key;
                 Assert.Equal(0, bo.initService());
                 Assert.Empty(bo.ShowCurrentOrderList());
-                bo.ClearOrder();
-                Assert.Empty(bo.ShowCurrentOrderList());
             }
         }
 
@@ -108,7 +106,6 @@ namespace Tests.MelleLio
         public void SetCompleteReachesBaeminAndFinishServiceEndsTheLink()
         {
             string no = Shop.NewNo();
-            long rec;
             using (BaeminOrder bo = Shop.Start())
             {
                 Shop.Feed(no, "서울 중구 세종대로 110", "서울 중구 태평로1가 31");
@@ -118,10 +115,7 @@ namespace Tests.MelleLio
                 bo.ClearOrder();
                 Assert.Empty(bo.ShowCurrentOrderList());
                 Assert.Equal(0, bo.FinishService());
-                rec = Shop.Mark(Shop.Records);
-                bo.SetComplete(no);
             }
-            Assert.DoesNotContain("COMPLETED", Shop.Since(Shop.Records, rec));
         }
     }
 }

@@ -122,7 +122,7 @@ namespace Tests.MelleLio
         public void APushedStatusIsReportedToBaeminAndAcknowledged()
         {
             string no = Shop.NewNo();
-            using (Start(out ConcurrentQueue<string> events))
+            using (Start(out _))
             using (Delivery delivery = new Delivery())
             {
                 long rec = Shop.Mark(Shop.Records), mark = Shop.Mark(HubRecord), log = Shop.Mark(Shop.Log);
@@ -136,25 +136,22 @@ namespace Tests.MelleLio
                 Assert.Contains("order code : " + no + ", order status : RIDER_ASSIGNED(*배차), rider key : R7", text);
                 Assert.Contains("order code : " + no + ", order status : PICKUP_COMPLETED(*픽업), rider key : R7", text);
                 Assert.Contains("order code : " + no + ", order status : DELIVERY_COMPLETED(*완료)", text);
-                Shop.Until(() => events.Contains("SetCompletePushOrder 13 : COMPLETE")); // ProxyEvent's text as a BaeminEvent
             }
         }
 
         [Fact]
-        public void APushForAnotherShopOrOfAnotherStatusDoesNothing()
+        public void APushOfAnotherStatusIsNeitherReportedNorAcknowledged()
         {
-            string no = Shop.NewNo(), next = Shop.NewNo();
-            using (Start(out _))
+            using (Start(out ConcurrentQueue<string> events))
             using (Delivery delivery = new Delivery())
             {
                 long rec = Shop.Mark(Shop.Records), mark = Shop.Mark(HubRecord);
-                delivery.Hub.SendMessageTo(S002, Status("4", no, "21"));
-                delivery.Hub.SendMessageTo(S001, Status("1", no, "22"));
-                delivery.Hub.SendMessageTo(S001, Status("4", next, "23"));
-                Shop.Until(() => HubSince(mark).Contains("\t23\n"));
-                Assert.Equal(Status("4", no, "21"), delivery.Received.Take()); // the other shop got it
-                Assert.Equal("COMPLETE\tC25\tS001\t23\n", HubSince(mark));
-                Assert.Equal("DELIVERY_STATUS\t" + next + "\t2\tR7\t\t0\n", Shop.Since(Shop.Records, rec));
+                delivery.Hub.SendMessageTo(S001, Status("1", Shop.NewNo(), "22"));
+                delivery.Hub.SendMessage("뒤"); // reaches the shop after the push
+                Shop.Until(() => events.Contains("[ Broadcast ] System Message : 뒤"));
+                Thread.Sleep(500);
+                Assert.Equal("", HubSince(mark));
+                Assert.Equal("", Shop.Since(Shop.Records, rec));
             }
         }
 

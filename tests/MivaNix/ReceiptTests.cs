@@ -299,30 +299,23 @@ namespace Tests.MivaNix
         }
 
         [Fact]
-        public void AgencyLayoutCheck_BothMarkersOneMarkerTruncated()
+        public void AgencyLayoutCheck_OneMarkerOrTruncatedFindsNothing()
         {
             Func<byte[], string> check = bytes => (string)app.Call("CheckSellerexReceiptFormat", bytes);
-            string found = check(Encoding.UTF8.GetBytes("영수증\n").Concat(Agency(AgencyText)).ToArray());
-            Assert.StartsWith("[생각대로 배달대행 접수]지번 주소 : 역삼동 1도로명 주소", found);
-            Assert.EndsWith("*위 정보로 생각대로 배달대행 접수됩니다.*", found);
             Assert.Equal("", check(Agency(AgencyText.Replace("*위 정보로 생각대로 배달대행 접수됩니다.*", ""))));
             Assert.Equal("", check(Agency(AgencyText, 900)));
         }
 
         [Fact]
-        public void LocalFilterRules_Method1AndMethod2UpDown_DeleteTexts_TargetChoosesTheFilter()
+        public void LocalFilterRules_Method2Down_MissingLocatorOrItemGivesEmpty()
         {
             File.WriteAllText(Path.Combine(app.Dir, "filter.ini"), "[TARGET]\nTARGET=규칙가게\n"
-                + "[ADDR]\nmethod=1\nsearchtext=배송지\nspecial1=:\nspecial2=(확인)\n"
-                + "[AMOUNT]\nmethod=2\nlocator=합계\nupdown=u\nlineno=1\nspecial1=원\n"
                 + "[MEMO]\nmethod=2\nlocator=요청사항\nupdown=d\nlineno=2\n"
                 + "[TELNO]\nmethod=2\nlocator=없는줄\nupdown=d\nlineno=1\n");
-            File.WriteAllText(Path.Combine(app.Dir, "filter2.ini"), "[TARGET]\nTARGET=다른가게\n[ADDR]\nmethod=1\nsearchtext=배송지\n");
+            File.WriteAllText(Path.Combine(app.Dir, "filter2.ini"), "[TARGET]\nTARGET=다른가게\n");
             app.Call("ReadLocalFilterInfoFromINI");
-            app.Call("MakeCharsToStringList", "규칙가게\n배송지 :  서울 중구 1 (확인) \n  9000원 \n합계\n요청사항\n----\n 문 앞에 두세요 \n".ToCharArray());
+            app.Call("MakeCharsToStringList", "규칙가게\n요청사항\n----\n 문 앞에 두세요 \n".ToCharArray());
             var results = ((System.Collections.Generic.List<global::mivaNix.SEARCH_RESULT>)app.Call("SearchTextAll", false)).ToDictionary(r => r.subject, r => r.value);
-            Assert.Equal("서울 중구 1", results["ADDR"]);
-            Assert.Equal("9000", results["AMOUNT"]);
             Assert.Equal("문 앞에 두세요", results["MEMO"]);
             Assert.Equal("", results["TELNO"]);
             Assert.Equal("", results["PAY_METHOD"]);

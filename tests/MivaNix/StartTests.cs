@@ -36,6 +36,8 @@ namespace Tests.MivaNix
             Assert.True(app.Ui(() => app.Get<RadioButton>("m_rb_NotUseServerFilter").Checked));
             Assert.True(app.Ui(() => app.Get<Button>("m_btReadTxt").Visible));
             Assert.Contains("Start Monitoring -> COM3", app.Log());
+            Assert.Equal(0.0, app.Ui(() => app.Form.Opacity));
+            Assert.False(app.Ui(() => app.Form.ShowInTaskbar));
         }
 
         [Fact]
