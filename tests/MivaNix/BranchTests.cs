@@ -78,8 +78,8 @@ namespace Tests.MivaNix
                 // the child's settings window: new since it started, under the form's title
                 string[] forms = TopLevels().Where(w => !before.Contains(w) && Xdo("getwindowname " + w) == "영수증 설정").ToArray();
                 Assert.NotEmpty(forms);
-                foreach (string w in forms)
-                    Post(long.Parse(w), 0x400 + 1900);
+                // FoodShop's UM_EXIT_HHD, posted by its stand-in to these windows alone
+                Process.Start("python3", Path.Combine(Bin, "../../../../stubs/foodshop/post_message.py") + " 2924 " + string.Join(" ", forms)).WaitForExit(20000);
                 Assert.True(child.WaitForExit(15000), Log(dir));
                 Assert.Equal(0, child.ExitCode);
                 string log = Log(dir);
@@ -161,42 +161,5 @@ namespace Tests.MivaNix
         }
 
         [DllImport("__Internal")] static extern void mono_runtime_set_main_args(int argc, string[] argv);
-        [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
-        [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
-        [DllImport("libX11.so.6")] static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
-        [DllImport("libX11.so.6")] static extern int XQueryTree(IntPtr display, IntPtr w, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
-        [DllImport("libX11.so.6")] static extern int XFree(IntPtr data);
-        [DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr w, bool propagate, IntPtr mask, long[] xevent);
-        [DllImport("libX11.so.6")] static extern int XFlush(IntPtr display);
-
-        /// <summary>
-        /// FoodShop's message to the form in top-level window w, as Mono's X11 layer posts a window
-        /// message: a ClientMessage "_SWF_PostMessageAtom" with the form's handle (the client window) and msg.
-        /// </summary>
-        static void Post(long w, int msg)
-        {
-            IntPtr display = XOpenDisplay(IntPtr.Zero), root, parent, children;
-            int count;
-            try
-            {
-                XQueryTree(display, (IntPtr)w, out root, out parent, out children, out count);
-                if (count == 0)
-                    return;
-                long[] xevent = new long[24];
-                xevent[0] = 33; // ClientMessage
-                xevent[4] = w;
-                xevent[5] = (long)XInternAtom(display, "_SWF_PostMessageAtom", false);
-                xevent[6] = 32;
-                xevent[7] = Marshal.ReadInt64(children);
-                xevent[8] = msg;
-                XFree(children);
-                XSendEvent(display, (IntPtr)w, false, IntPtr.Zero, xevent);
-                XFlush(display);
-            }
-            finally
-            {
-                XCloseDisplay(display);
-            }
-        }
     }
 }
