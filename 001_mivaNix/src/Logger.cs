@@ -78,6 +78,8 @@ namespace mivaNix
         {
             try
             {
+                if (!m_sLogPath.EndsWith(DateTime.Now.ToString("yyyyMMdd") + ".txt"))   /// 날짜가 바뀌면 그 날의 파일로 (지난 로그 삭제 포함)
+                    m_sLogPath = new Logger(Path.GetDirectoryName(m_sLogPath)).m_sLogPath;
                 using (StreamWriter writer = new StreamWriter(m_sLogPath, true))
                 {
                     writer.WriteLine(DateTime.Now.ToString("[yyyyMMdd HH:mm:ss]\t") + data);

@@ -330,7 +330,7 @@ namespace mivaNix
                             jsonSubject = "고객 전화번호";
                             break;
                         case "PAY_METHOD":
-                            jsonSubject = "결제 수단";
+                            jsonSubject = "결제방법";
                             break;
                     }
                     // The value written here is the rewritten one from the address step above, not

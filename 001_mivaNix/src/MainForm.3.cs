@@ -441,7 +441,7 @@ namespace mivaNix
                             {
                                 int pos = Utils.FindStringPos(m_ListData, fi.locator);
 
-                                if (pos == -1)
+                                if (pos == -1 || (fi.updown.Equals("u") ? pos - fi.lineNo < 0 : pos + fi.lineNo >= m_ListData.Count))
                                 {
                                     SEARCH_RESULT ss = new SEARCH_RESULT();
                                     ss.subject = fi.subject.ToString();
@@ -819,9 +819,8 @@ namespace mivaNix
                 int FilterNo = GetCurrentReceipt();
                 FILTERS filter = m_listFilterInfo[FilterNo];
 
-                SetMethod(filter, 1);
-
-                SearchTextItem();
+                if (SetMethod(filter, 1))
+                    SearchTextItem();
             }
             catch (Exception ex)
             {

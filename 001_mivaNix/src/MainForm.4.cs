@@ -163,8 +163,10 @@ namespace mivaNix
 				else
 				{
 					FILTERS filterInfo = m_listFilterInfo[GetCurrentReceipt()];
-					SetMethod(filterInfo, 2);
-					SearchTextItem();
+					if (SetMethod(filterInfo, 2))
+					{
+						SearchTextItem();
+					}
 				}
 			}
 			catch (Exception ex)
@@ -378,12 +380,12 @@ namespace mivaNix
 				InputTyping inputTyping = new InputTyping();
 				if (inputTyping.ShowDialog() == DialogResult.OK)
 				{
-					text = text.Replace("주소", m_sInfoTyping.sAddr);
-					text = text.Replace("주문금액", m_sInfoTyping.sFoodMoney);
-					text = text.Replace("상세", m_sInfoTyping.sAddrDetail);
-					text = text.Replace("메모", m_sInfoTyping.sMemo);
-					text = text.Replace("전화번호", m_sInfoTyping.sCustTel);
-					text = text.Replace("결제타입", m_sInfoTyping.sPayType);
+					text = text.Replace("\"주소\"", Utils.ToJsonString(m_sInfoTyping.sAddr));
+					text = text.Replace("\"주문금액\"", Utils.ToJsonString(m_sInfoTyping.sFoodMoney));
+					text = text.Replace("\"상세\"", Utils.ToJsonString(m_sInfoTyping.sAddrDetail));
+					text = text.Replace("\"메모\"", Utils.ToJsonString(m_sInfoTyping.sMemo));
+					text = text.Replace("\"전화번호\"", Utils.ToJsonString(m_sInfoTyping.sCustTel));
+					text = text.Replace("\"결제타입\"", Utils.ToJsonString(m_sInfoTyping.sPayType));
 					using (TextReader textReader = new StringReader(text))
 					{
 						using (JsonReader jsonReader = new JsonTextReader(textReader))
@@ -491,7 +493,7 @@ namespace mivaNix
 			byte[] array = null;
 			try
 			{
-				using (FileStream fileStream = new FileStream(path, FileMode.Open))
+				using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 				{
 					array = new byte[fileStream.Length];
 					fileStream.Read(array, 0, array.Length);
@@ -567,10 +569,10 @@ namespace mivaNix
 				string text6 = array6[0];
 				string text7 = array6[1].Split(new string[1] { "*위 정보로 생각대로 배달대행 접수됩니다.*" }, StringSplitOptions.None)[0];
 				Logger.GetInstance.WriteLog("Sellerex Receipt Format Parsing Result->\r\n-지번 주소 : " + text + "\r\n-도로명 주소 : " + text2 + "\r\n-상세 주소 : " + text3 + "\r\n-주문 금액 : " + text4 + "\r\n-메모 : " + text5 + "\r\n-전화번호 : " + text6 + "\r\n-결제 방법 : " + text7);
-				string s = "[{\"subject\":\"0\",\"value\":\"주소\"},{\"subject\":\"1\",\"value\":\"주문금액\"},{\"subject\":\"2\",\"value\":\"상세\"},{\"subject\":\"3\",\"value\":\"메모\"},{\"subject\":\"4\",\"value\":\"전화번호\"},{\"subject\":\"5\",\"value\":\"결제타입\"}]".Replace("주소", text).Replace("주문금액", text4).Replace("상세", text3)
-					.Replace("메모", text5)
-					.Replace("전화번호", text6)
-					.Replace("결제타입", text7);
+				string s = "[{\"subject\":\"0\",\"value\":\"주소\"},{\"subject\":\"1\",\"value\":\"주문금액\"},{\"subject\":\"2\",\"value\":\"상세\"},{\"subject\":\"3\",\"value\":\"메모\"},{\"subject\":\"4\",\"value\":\"전화번호\"},{\"subject\":\"5\",\"value\":\"결제타입\"}]".Replace("\"주소\"", Utils.ToJsonString(text)).Replace("\"주문금액\"", Utils.ToJsonString(text4)).Replace("\"상세\"", Utils.ToJsonString(text3))
+					.Replace("\"메모\"", Utils.ToJsonString(text5))
+					.Replace("\"전화번호\"", Utils.ToJsonString(text6))
+					.Replace("\"결제타입\"", Utils.ToJsonString(text7));
 				using (TextReader textReader = new StringReader(s))
 				{
 					using (JsonReader jsonReader = new JsonTextReader(textReader))
@@ -630,8 +632,9 @@ namespace mivaNix
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Logger.GetInstance.WriteLog("ProcessingSellerexFormatData - Exception Error : " + ex.Message);
 			}
 		}
 
@@ -642,18 +645,18 @@ namespace mivaNix
 			{
 				if (Environment.Is64BitOperatingSystem)
 				{
-					RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("WOW6432Node").OpenSubKey("FoodShop").OpenSubKey("BM");
+					RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\FoodShop\BM");
 					if (registryKey != null)
 					{
-						text = registryKey.GetValue("BM_SHOP_KEY").ToString();
+						text = registryKey.GetValue("BM_SHOP_KEY", "").ToString();
 					}
 				}
 				else
 				{
-					RegistryKey registryKey2 = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("FoodShop").OpenSubKey("BM");
+					RegistryKey registryKey2 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\FoodShop\BM");
 					if (registryKey2 != null)
 					{
-						text = registryKey2.GetValue("BM_SHOP_KEY").ToString();
+						text = registryKey2.GetValue("BM_SHOP_KEY", "").ToString();
 					}
 				}
 				string text2 = "Preset1";

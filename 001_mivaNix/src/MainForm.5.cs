@@ -224,13 +224,13 @@ namespace mivaNix
                 sFilterCompanyName = "API_" + sFilterCompanyName;
 
                 using (StringReader stringReader = new StringReader(
-                    sResultTyping.Replace("접수업체명", sFilterCompanyName)
-                    .Replace("주소", sFilterJibun)
-                    .Replace("주문금액", sFilterMoney)
-                    .Replace("상세", sFilterDetail)
-                    .Replace("메모", sFilterMemo)
-                    .Replace("전화번호", sFilterPhone)
-                    .Replace("결제타입", sFilterPayMethod)))
+                    sResultTyping.Replace("\"접수업체명\"", Utils.ToJsonString(sFilterCompanyName))
+                    .Replace("\"주소\"", Utils.ToJsonString(sFilterJibun))
+                    .Replace("\"주문금액\"", Utils.ToJsonString(sFilterMoney))
+                    .Replace("\"상세\"", Utils.ToJsonString(sFilterDetail))
+                    .Replace("\"메모\"", Utils.ToJsonString(sFilterMemo))
+                    .Replace("\"전화번호\"", Utils.ToJsonString(sFilterPhone))
+                    .Replace("\"결제타입\"", Utils.ToJsonString(sFilterPayMethod))))
                 {
                     using (JsonTextReader jw = new JsonTextReader(stringReader))
                     {
@@ -300,6 +300,7 @@ namespace mivaNix
             }
             catch (Exception ex)
             {
+                Logger.GetInstance.WriteLog("ProcessingLogiallFormatDataEx - Exception Error : " + ex.Message);
             }
         }
     }

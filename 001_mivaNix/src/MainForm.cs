@@ -210,7 +210,7 @@ namespace mivaNix
             // COM port and the parent window handle, in that order.
             string[] arguments = System.Environment.GetCommandLineArgs();
 
-            if (arguments.Length > 1)
+            if (arguments.Length > 4)
             {
                 m_sArguement = new ARGUEMENT();
                 m_sArguement.sCCCode = arguments[1];
@@ -226,8 +226,8 @@ namespace mivaNix
 
             else
             {
-                // With only the program path present the plugin cannot know its port or parent, so
-                // it warns the user and ends the process at once.
+                // Without all four arguments the plugin cannot know its port or parent, so it warns
+                // the user and ends the process at once.
                 Logger.GetInstance.WriteLog("Fail to Start Monitoring : Argument is empty, Exit Program");
                 MessageBox.Show(new Form { TopMost = true }, "모듈 실행을 위한 정보를 수신 하지 못해서\r\n모듈을 시작 할 수 없습니다.", "생각대로 영수증 접수 플러그인",
                                 MessageBoxButtons.OK, MessageBoxIcon.Hand);

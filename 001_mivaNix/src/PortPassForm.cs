@@ -70,19 +70,18 @@ namespace mivaNix
             {
                 case "U":
                     m_cb_PortPassType.SelectedIndex = (int)PortPassTypexIndex.USB_TO_SERIAL;
-                    // FindString does a prefix match and returns -1 when nothing matches, which
-                    // leaves the combo with no selection. For example, a stored baud of 9600
-                    // matches "9600" at index 1.
-                    m_cb_ComPort.SelectedIndex = m_cb_ComPort.FindString(m_sINISettingsFromMain.sPortPass_PortName.ToString());
-                    m_cb_Baud.SelectedIndex = m_cb_Baud.FindString(m_sINISettingsFromMain.nPortPass_PortBaud.ToString());
+                    // The stored values are shown as they are, whether or not the lists hold them
+                    // (a port not plugged in now, a baud typed by hand); a listed one is selected.
+                    m_cb_ComPort.Text = m_sINISettingsFromMain.sPortPass_PortName.ToString();
+                    m_cb_Baud.Text = m_sINISettingsFromMain.nPortPass_PortBaud.ToString();
                     break;
 
                 case "L":
                     m_cb_PortPassType.SelectedIndex = (int)PortPassTypexIndex.LPT;
                     m_cb_LPTPortList.SelectedIndex = m_cb_LPTPortList.FindString(m_sINISettingsFromMain.sPortPass_PortName.ToString());
                     // If the stored name is missing (-1), this falls back to the first listed LPT
-                    // port or to the placeholder item.
-                    if (m_cb_LPTPortList.SelectedIndex < 1)
+                    // port or to the placeholder item; an empty list stays without a selection.
+                    if (m_cb_LPTPortList.SelectedIndex < 1 && m_cb_LPTPortList.Items.Count > 0)
                         m_cb_LPTPortList.SelectedIndex = 0;
                     break;
 
@@ -113,11 +112,11 @@ namespace mivaNix
                     break;
 
                 case (int)PortPassTypexIndex.USB_TO_SERIAL:
-                    // Both values come from the selected list items, not from typed text. The baud
+                    // Both values are the combos' text, picked from the lists or typed. The baud
                     // string is written to the INI as shown and parsed to an int for the in-memory
                     // settings.
-                    string sPortName = m_cb_ComPort.GetItemText(m_cb_ComPort.SelectedItem);
-                    string sBaud = m_cb_Baud.GetItemText(m_cb_Baud.SelectedItem);
+                    string sPortName = m_cb_ComPort.Text;
+                    string sBaud = m_cb_Baud.Text;
 
                     Utils.WritePrivateProfileString("설정", "PortPass", "U", sINIPath);
                     Utils.WritePrivateProfileString("설정", "PortPassPortName", sPortName, sINIPath);
@@ -236,7 +235,7 @@ namespace mivaNix
         {
             // Each value under this registry key maps a device to a name such as
             // "\DosDevices\LPT1". The loop strips the prefix, so that value is listed as "LPT1".
-            Microsoft.Win32.RegistryKey ldm = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE").OpenSubKey("DEVICEMAP").OpenSubKey("PARALLEL PORTS");
+            Microsoft.Win32.RegistryKey ldm = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"HARDWARE\DEVICEMAP\PARALLEL PORTS");
 
             if (ldm != null)
             {

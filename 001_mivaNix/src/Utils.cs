@@ -159,13 +159,22 @@ namespace mivaNix
                     if (src[index] != ' ')
                         break;
                 }
-                return new string(src, 0, index + 1);
+                return new string(src, 0, src[index] == ' ' ? index : index + 1);
             }
             catch (Exception)
             {
                 return "";
             }
 
+        }
+
+        /// <summary>
+        /// A value as a JSON string with its non-ASCII escaped, for the receipt templates whose Korean
+        /// placeholders are replaced one after another: no later placeholder is found inside it.
+        /// </summary>
+        public static string ToJsonString(string value)
+        {
+            return Newtonsoft.Json.JsonConvert.ToString(value, '"', Newtonsoft.Json.StringEscapeHandling.EscapeNonAscii);
         }
 
         public static void WriteAllIncommingBytes(Byte[] bytes)

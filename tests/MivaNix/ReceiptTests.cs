@@ -102,6 +102,15 @@ namespace Tests.MivaNix
             Assert.Equal("15000", (string)order["주문금액"]);
             Assert.Equal("01012345678", (string)order["고객 전화번호"]);
             Assert.Equal("카드", (string)order["결제방법"]);
+
+            before = app.Received().Length;
+            app.Write(Agency(AgencyText.Replace("메모 : 문앞", "메모 : 문앞 \"벨\" 금지")));
+            Assert.True(MivaNixApp.WaitFor(() => app.Received().Length > before));
+            Assert.Equal("문앞 \"벨\" 금지", (string)JObject.Parse(app.Received()[before][2])["메모"]);
+            // a receipt without one of the labels: no order, and the log says why
+            app.Write(Agency(AgencyText.Replace("메모 : 문앞\n", "")));
+            Assert.True(MivaNixApp.WaitFor(() => app.Log().Contains("ProcessingSellerexFormatData - Exception Error")));
+            Assert.Equal(before + 1, app.Received().Length);
         }
 
         [Fact]
@@ -167,9 +176,14 @@ namespace Tests.MivaNix
         [Fact]
         public void SetDefaultFilterItem_AddsOrRemovesPresetsByFoodShopsBaeminKey()
         {
-            Microsoft.Win32.RegistryKey bm = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\WOW6432Node\FoodShop\BM");
             File.WriteAllText(Path.Combine(Tests.Support.StubServer.DataDir, "receipt_presets.txt"), "");
             Func<string[]> presets = () => Tests.Support.StubServer.Read("receipt_presets.txt").Split('\n').Where(l => l.StartsWith("CC01\tSHOP01\t")).Select(l => l.Split('\t')[2]).OrderBy(n => n).ToArray();
+            // no FoodShop key at all: no shop key, as when the value is not "N"
+            Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\WOW6432Node\FoodShop", false);
+            app.Send(UM_SET_DEFAULT_FILTER_ITEM);
+            Assert.Equal(new[] { "PresetLotte", "PresetYoGiYoPC" }, presets());
+            File.WriteAllText(Path.Combine(Tests.Support.StubServer.DataDir, "receipt_presets.txt"), "");
+            Microsoft.Win32.RegistryKey bm = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\WOW6432Node\FoodShop\BM");
             bm.SetValue("BM_SHOP_KEY", "N");
             app.Send(UM_SET_DEFAULT_FILTER_ITEM);
             Assert.Equal(new[] { "Preset1", "PresetLotte", "PresetYoGiYoPC" }, presets());
@@ -307,17 +321,19 @@ namespace Tests.MivaNix
         }
 
         [Fact]
-        public void LocalFilterRules_Method2Down_MissingLocatorOrItemGivesEmpty()
+        public void LocalFilterRules_Method2Down_MissingLocatorLineOrItemGivesEmpty()
         {
             File.WriteAllText(Path.Combine(app.Dir, "filter.ini"), "[TARGET]\nTARGET=규칙가게\n"
                 + "[MEMO]\nmethod=2\nlocator=요청사항\nupdown=d\nlineno=2\n"
-                + "[TELNO]\nmethod=2\nlocator=없는줄\nupdown=d\nlineno=1\n");
+                + "[TELNO]\nmethod=2\nlocator=없는줄\nupdown=d\nlineno=1\n"
+                + "[AMOUNT]\nmethod=2\nlocator=요청사항\nupdown=u\nlineno=3\n");
             File.WriteAllText(Path.Combine(app.Dir, "filter2.ini"), "[TARGET]\nTARGET=다른가게\n");
             app.Call("ReadLocalFilterInfoFromINI");
             app.Call("MakeCharsToStringList", "규칙가게\n요청사항\n----\n 문 앞에 두세요 \n".ToCharArray());
             var results = ((System.Collections.Generic.List<global::mivaNix.SEARCH_RESULT>)app.Call("SearchTextAll", false)).ToDictionary(r => r.subject, r => r.value);
             Assert.Equal("문 앞에 두세요", results["MEMO"]);
             Assert.Equal("", results["TELNO"]);
+            Assert.Equal("", results["AMOUNT"]); // above the receipt's first line
             Assert.Equal("", results["PAY_METHOD"]);
             Assert.Equal(6, results.Count);
         }

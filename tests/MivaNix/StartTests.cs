@@ -116,28 +116,64 @@ namespace Tests.MivaNix
             Assert.Equal("두번째", app.Get<System.Collections.Generic.List<mivaNix.FILTERS>>("m_listFilterInfo")[1].target);
         }
 
-        [Fact]
-        public void PortPassSettings_SaveTheKindPortAndBaudAndHandThemBack()
+        static T Of<T>(Form form, string field)
         {
-            // a key that Windows has (README.md): PortPassForm lists the LPT ports from it
-            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"HARDWARE\DEVICEMAP\PARALLEL PORTS").SetValue(@"\Device\Parallel0", @"\DosDevices\LPT1");
+            return (T)form.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
+        }
+
+        /// <summary>Opens the port-pass dialog from its button, sets it, presses Save; the dialog and the message shown.</summary>
+        Tuple<Form, string> PortPassSave(Action<Form> set)
+        {
             app.Ui(() => { app.Get<Button>("m_bt_PortPassSetting").BeginInvoke(new Action(() => app.Get<Button>("m_bt_PortPassSetting").PerformClick())); return 0; });
             Form dialog = null;
             Assert.True(MivaNixApp.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f is mivaNix.PortPassForm && f.Visible && f.Text == "포트 패스 정보를 설정합니다.")) != null)); // loaded
             dialog.Invoke(new Action(() =>
             {
-                ComboBox type = (ComboBox)dialog.GetType().GetField("m_cb_PortPassType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
-                type.SelectedIndex = 1;
-                ((Button)dialog.GetType().GetField("m_bt_Save", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog)).BeginInvoke(new Action(() =>
-                    ((Button)dialog.GetType().GetField("m_bt_Save", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog)).PerformClick()));
+                set(dialog);
+                Of<Button>(dialog, "m_bt_Save").BeginInvoke(new Action(() => Of<Button>(dialog, "m_bt_Save").PerformClick()));
             }));
-            Assert.Contains("포트패스 정보가 저장", MivaNixApp.Box());
-            Assert.Contains("PortPass=U", app.Ini);
-            Assert.Contains("PortPassPort=4800", app.Ini);
-            Assert.Equal(4800, app.Form.GetINISettings.nPortPass_PortBaud);
+            return Tuple.Create(dialog, MivaNixApp.Box());
+        }
+
+        [Fact]
+        public void PortPassSettings_SaveTheKindPortAndBaudAndHandThemBack()
+        {
+            // a key that Windows has (README.md): PortPassForm lists the LPT ports from it
+            Microsoft.Win32.RegistryKey ports = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"HARDWARE\DEVICEMAP\PARALLEL PORTS");
+            ports.SetValue(@"\Device\Parallel0", @"\DosDevices\LPT1");
             mivaNix.MainForm.INI_SETTINGS settings = app.Form.GetINISettings;
-            settings.sUsePortPassType = "N";
-            app.Form.SetINISettings(settings);
+            try
+            {
+                Assert.Contains("포트패스 정보가 저장", PortPassSave(d => Of<ComboBox>(d, "m_cb_PortPassType").SelectedIndex = 1).Item2);
+                Assert.Contains("PortPass=U", app.Ini);
+                Assert.Contains("PortPassPort=4800", app.Ini);
+                Assert.Equal(4800, app.Form.GetINISettings.nPortPass_PortBaud);
+                // a baud typed, not in the list
+                Assert.Contains("포트패스 정보가 저장", PortPassSave(d => Of<ComboBox>(d, "m_cb_Baud").Text = "14400").Item2);
+                Assert.Contains("PortPassPort=14400", app.Ini);
+                Assert.Equal(14400, app.Form.GetINISettings.nPortPass_PortBaud);
+
+                // LPT stored, but the machine lists no LPT port: the dialog opens and Save refuses
+                ports.DeleteValue(@"\Device\Parallel0");
+                settings.sUsePortPassType = "L";
+                settings.sPortPass_PortName = "LPT1";
+                app.Form.SetINISettings(settings);
+                Exception failed = null;
+                System.Threading.ThreadExceptionEventHandler seen = (s, e) => failed = e.Exception;
+                app.Ui(() => Application.ThreadException += seen);
+                Tuple<Form, string> lpt = PortPassSave(d => Assert.Equal(2, Of<ComboBox>(d, "m_cb_PortPassType").SelectedIndex));
+                app.Ui(() => Application.ThreadException -= seen);
+                Assert.Null(failed);
+                Assert.StartsWith("LPT 포트 항목 값이 비어 있습니다.", lpt.Item2);
+                lpt.Item1.Invoke(new Action(lpt.Item1.Close));
+                Assert.Equal("L", app.Form.GetINISettings.sUsePortPassType);
+            }
+            finally
+            {
+                ports.SetValue(@"\Device\Parallel0", @"\DosDevices\LPT1");
+                settings.sUsePortPassType = "N";
+                app.Form.SetINISettings(settings);
+            }
         }
     }
 }
