@@ -128,7 +128,7 @@ namespace MelleLio
                             {
                                 iExtra = i;
                                 bParseAddr = true;
-                                if (lsAddressSplit[i + 2].Substring(lsAddressSplit[i + 2].Length - 1, 1).Equals("산"))
+                                if (i + 2 < lsAddressSplit.Length && lsAddressSplit[i + 2].Substring(0, 1).Equals("산"))
                                 {
                                     iExtra = i + 2;
                                     break;
@@ -152,17 +152,17 @@ namespace MelleLio
                                     {
                                         if (lsAddressSplit2[0].Length == 1)
                                         {
-                                            strByr.AppendFormat(lsAddressSplit[i]);
+                                            strByr.Append(lsAddressSplit[i]);
                                         }
                                         else
                                         {
                                             string strRealSan = lsAddressSplit2[0].Insert(1, " ");
-                                            strByr.AppendFormat(strRealSan);
+                                            strByr.Append(strRealSan);
                                         }
                                     }
                                     else
                                     {
-                                        strByr.AppendFormat(lsAddressSplit[i] + lsAddressSplit[i + 1]);
+                                        strByr.Append(lsAddressSplit[i] + lsAddressSplit[i + 1]);
                                         i++;
                                     }
 
@@ -170,7 +170,7 @@ namespace MelleLio
                             }
                             else
                             {
-                                strByr.AppendFormat(lsAddressSplit[i]);
+                                strByr.Append(lsAddressSplit[i]);
                             }
 
                             if (i < lsAddressSplit.Length - 1)
@@ -383,7 +383,7 @@ namespace MelleLio
                     {                        
                         LogManager.writeLine("카카오API 서버에서 받은 신주소로 주소 변환 성공 ! (신주소값 : " + sRoadName + ")");
                         //20210225 kakaoserver에서 신주소와 상세주소가 합쳐서 오는 경우
-                        string tempDetailAddress = ARoadNameAddress;
+                        string tempDetailAddress = ARoadNameAddress ?? "";
                         string tempROADAddress = sRoadName;
                         if (tempDetailAddress.Contains("세종특별자치시"))
                         {
@@ -570,6 +570,7 @@ namespace MelleLio
                 foreach (StackFrame frame in frames)
                 {
                     _NewOrder.error_msg = string.Format("[ 배민 App ] {0} {1} {2} {3} ", frame.GetFileLineNumber(), frame.GetFileColumnNumber(), Environment.NewLine, ex.ToString());
+                    break;  // 예외가 발생한 위치(첫 프레임)
                 }//foreach
                 LogManager.writeLine("＃＃＃ [Exeption Error] *이유 :  " + _NewOrder.error_msg);
             }//try catch

@@ -141,7 +141,7 @@ namespace MelleLio
 
             StringBuilder sRequest = new StringBuilder();
             sRequest.AppendFormat(string.Format("{0}", (char)24));
-            sRequest.AppendFormat(string.Format("{0}{1}", address, (char)24));
+            sRequest.Append(string.Format("{0}{1}", address, (char)24));
             sRequest.AppendFormat(string.Format("{0}{1}", "Y", (char)24));
 
             WebRequest request = WebRequest.Create(sServerURL + "/GetAreaList?Type=409&Data=" + HttpUtility.UrlEncode(sRequest.ToString()));

@@ -217,7 +217,7 @@ namespace MelleLio
                     msg = "Kakao_GetAddressFromLonLat Failed" + ex.ToString()
                 });
             }
-            return 0;
+            return -1;
         }
 
         object Kakao_GetAddressFromLonLatEx(float lon, float lat, BaeminOrderInfo bmi)

@@ -85,7 +85,7 @@ namespace MelleLio
                         string sAddr = bmi.AAddress;
 
                         //지역명 필터링
-                        string sGungu = referAddress;
+                        string sGungu = kakaoGeocode.Address;
                         ReplaceSidoGunGu(ref sGungu);
                         if (sAddr.Contains(sGungu))//구주소에 앞부분에 중복되는 시구구 조합이 포함된다면...
                         {

@@ -139,6 +139,7 @@ namespace MelleLio
                             l_orgLog.writeLine("＃＃＃ 주소 검색 실패 (*배달의민족 연동 DLL로부터 받은 정보 -> 구주소 : " + l_pBaeminOrderInfo.AAddress + ", " + "상세주소 : " + l_pBaeminOrderInfo.AAddressDetail + ", " + "신주소 : " + l_pBaeminOrderInfo.ARoadNameAddress + ", " + "음식값 : " + l_pBaeminOrderInfo.AAmount 
                                                + ", " + "위도 : " + l_pBaeminOrderInfo.ALatitude + ", " + "경도 : " + l_pBaeminOrderInfo.ALongitude + ", " + "주문번호 : " + l_pBaeminOrderInfo.AOrderNo + ", " + "결제타입(*0:바로결제->선결제, 1:카드로 결제 예정->카드, 2: 현금으로 결제 예정->현금) : " + l_pBaeminOrderInfo.APaymentType 
                                                + ", " + "전화번호 : " + l_pBaeminOrderInfo.APhoneNo + ", " + "수량 : " + l_pBaeminOrderInfo.AQuantitiy + ", " + "항목 : " + l_pBaeminOrderInfo.ATitle + ", " + "메모 : " + l_pBaeminOrderInfo.AMemo + ", " + "메세지 :" + e.Message +")");
+                            SEND_NOT_FOUND_ADDR(l_pBaeminOrderInfo.AAddress);
 
                             return true;
                         }
@@ -164,6 +165,7 @@ namespace MelleLio
                         l_orgLog.writeLine("＃＃＃ 주소 검색 실패 (*배달의민족 연동 DLL로부터 받은 정보 -> 구주소 : " + l_pBaeminOrderInfo.AAddress + ", " + "상세주소 : " + l_pBaeminOrderInfo.AAddressDetail + ", " + "신주소 : " + l_pBaeminOrderInfo.ARoadNameAddress + ", " + "음식값 : " + l_pBaeminOrderInfo.AAmount
                                            + ", " + "위도 : " + l_pBaeminOrderInfo.ALatitude + ", " + "경도 : " + l_pBaeminOrderInfo.ALongitude + ", " + "주문번호 : " + l_pBaeminOrderInfo.AOrderNo + ", " + "결제타입(*0:바로결제->선결제, 1:카드로 결제 예정->카드, 2: 현금으로 결제 예정->현금) : " + l_pBaeminOrderInfo.APaymentType
                                            + ", " + "전화번호 : " + l_pBaeminOrderInfo.APhoneNo + ", " + "수량 : " + l_pBaeminOrderInfo.AQuantitiy + ", " + "항목 : " + l_pBaeminOrderInfo.ATitle + ", " + "메모 : " + l_pBaeminOrderInfo.AMemo + ", " + "메세지 :" + e.Message + ")");
+                        SEND_NOT_FOUND_ADDR(l_pBaeminOrderInfo.ARoadNameAddress);
 
                         return true;
                     }
@@ -400,6 +402,7 @@ namespace MelleLio
                 foreach (StackFrame frame in frames)
                 {
                     l_pBaeminOrderInfo.error_msg = string.Format("[ 배민 App ] {0} {1} {2} {3} ", frame.GetFileLineNumber(), frame.GetFileColumnNumber(), Environment.NewLine, e.ToString());
+                    break;  // 예외가 발생한 위치(첫 프레임)
                 }
 
                 l_orgLog.writeLine("＃＃＃ [Exeption Error] *이유 :  " + l_pBaeminOrderInfo.error_msg);

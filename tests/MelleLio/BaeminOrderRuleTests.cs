@@ -48,6 +48,7 @@ namespace Tests.MelleLio
             {
                 Shop.Feed(ri, "", "경기 가평군 가평읍 읍내리 100", "");
                 Shop.Feed(san, "", "서울 종로구 평창동 산12", "");
+                Assert.Equal(1, Shop.Feed(Shop.NewNo(), "", "경기 가평군 가평읍 읍내리", "")); // no lot number after the ri
             }
             Assert.Equal("경기 가평군 읍내리 100", Shop.Stored(ri)[5]);
             Assert.Equal("서울 종로구 평창동 산 12", Shop.Stored(san)[5]);
