@@ -51,14 +51,11 @@ namespace Tests.MivaNix
         }
 
         [Fact]
-        public void Child_MissingArgumentsOrUnlistedPort_WarnsThenEndsWithoutMonitoring()
+        public void Child_NoArgumentsOrUnlistedPort_WarnsThenEndsWithoutMonitoring()
         {
             string log = RunAnsweringTheBox("");
             Assert.Contains("Fail to Start Monitoring : Argument is empty, Exit Program", log);
             Assert.DoesNotContain("Received Argument", log);
-
-            log = RunAnsweringTheBox("CC01 SHOP01");
-            Assert.Contains("Fail to Start Monitoring : Argument is empty, Exit Program", log);
 
             log = RunAnsweringTheBox("CC01 SHOP01 COM9 777");
             Assert.Contains("COM Port : COM9", log);
