@@ -106,8 +106,8 @@ namespace TDeliveryLogger
             return (IntPtr)0;
         }
 
-        private string code1 = "";
-        private string code2 = "";
+        private string ccCode = "";
+        private string shopCode = "";
 
         public MainWindow()
         {
@@ -169,8 +169,8 @@ namespace TDeliveryLogger
             // any other count, both codes stay empty strings.
             if (LAUNCH_ARGS.Length == 3)
             {
-                code1 = LAUNCH_ARGS[1];
-                code2 = LAUNCH_ARGS[2];
+                ccCode = LAUNCH_ARGS[1];
+                shopCode = LAUNCH_ARGS[2];
             }
             #endregion
 
@@ -201,7 +201,7 @@ namespace TDeliveryLogger
                 AutoClass ac = new AutoClass();
                 ORDER_INFO oi;
 
-                ac.RequestSearchOrder(code1, code2, "0", "PROCESS", out oi);
+                ac.RequestSearchOrder(ccCode, shopCode, "0", "PROCESS", out oi);
                 // Clearing ItemsSource first makes the list re-read the new result. If
                 // RequestSearchOrder throws, the catch runs before this point and the list keeps
                 // its previous rows.
