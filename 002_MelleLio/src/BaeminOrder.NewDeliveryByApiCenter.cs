@@ -182,12 +182,12 @@ namespace MelleLio
                         + ", 도로명 : " + l_address.road + ", 도로번호 : " + l_address.road_detail + " , 위도 : " + l_address.lon + ", 경도 : " + l_address.lat + ", 주문번호 : " + l_pBaeminOrderInfo.AOrderNo + ")");
                 }
 
-                int convert_lat = Convert.ToInt32(l_address.lon);
-                int convert_lon = Convert.ToInt32(l_address.lat);
+                int convert_lon = Convert.ToInt32(l_address.lon);
+                int convert_lat = Convert.ToInt32(l_address.lat);
                 #endregion
 
                 #region Check Able Delivery Distance
-                if (GetAbleDeliveryDistance(convert_lat, convert_lon) == false)
+                if (GetAbleDeliveryDistance(convert_lon, convert_lat) == false)
                 {
                     l_orgLog.writeLine("＃＃＃ [접수실패] *이유 : 접수 가능 거리 초과");
 
@@ -210,7 +210,7 @@ namespace MelleLio
                 #region Check Imposible Or Posible Area And Get Area Money
                 l_orgLog.writeLine("[배송 불가 구역 판단]");
                 String area_result_money = "";
-                Int32 area_check_result = GetImposibleOrPosibleeArea(convert_lat, convert_lon, ref area_result_money, l_pBaeminOrderInfo);
+                Int32 area_check_result = GetImposibleOrPosibleeArea(convert_lon, convert_lat, ref area_result_money, l_pBaeminOrderInfo);
                 #endregion
 
                 switch ((AREA_CHEK_RESULT_TYPE)area_check_result)
@@ -254,7 +254,7 @@ namespace MelleLio
                         Int32 area_money = area_result_money.Length > 0 ? Convert.ToInt32(area_result_money) : 0;
                         l_address.delivery_money = area_money;
 
-                        l_address.distance = GetDistance(shop_dist_calc_type, Convert.ToInt32(shop_lon), Convert.ToInt32(shop_lat), convert_lat, convert_lon, l_pBaeminOrderInfo).ToString();
+                        l_address.distance = GetDistance(shop_dist_calc_type, Convert.ToInt32(shop_lon), Convert.ToInt32(shop_lat), convert_lon, convert_lat, l_pBaeminOrderInfo).ToString();
                         break;
 
                     default:
@@ -267,7 +267,7 @@ namespace MelleLio
 
                         #region Get Distance
                         l_orgLog.writeLine("[거리 측정]");
-                        Int32 convert_distance = GetDistance(shop_dist_calc_type, Convert.ToInt32(shop_lon), Convert.ToInt32(shop_lat), convert_lat, convert_lon, l_pBaeminOrderInfo);
+                        Int32 convert_distance = GetDistance(shop_dist_calc_type, Convert.ToInt32(shop_lon), Convert.ToInt32(shop_lat), convert_lon, convert_lat, l_pBaeminOrderInfo);
 
                         if (shop_dist_calc_type.Equals("3") && (shop_cost_rate > 0))
                         {
@@ -345,7 +345,7 @@ namespace MelleLio
                 });
 
                 String l_Extra_Money = "";
-                GetExtraAreaMoney(convert_lat, convert_lon, ref l_Extra_Money, l_pBaeminOrderInfo);
+                GetExtraAreaMoney(convert_lon, convert_lat, ref l_Extra_Money, l_pBaeminOrderInfo);
 
                 Int32 Extra_Money = l_Extra_Money.Length > 0 ? Convert.ToInt32(l_Extra_Money) : 0;
                 l_address.delivery_extra_money = Extra_Money;
