@@ -449,9 +449,9 @@ namespace MelleLio
 
                 string Money = "";
                 int errType_area = GetImposibleOrPosibleeArea(lon, lat, ref Money, _NewOrder);
-                switch (errType_area)
+                switch ((AREA_CHEK_RESULT_TYPE)errType_area)
                 {
-                    case -1:    //배송 불가 구역
+                    case AREA_CHEK_RESULT_TYPE.IMPOSIBLE_AREA:    //배송 불가 구역
                         LogManager.writeLine("＃＃＃ [접수실패] *이유 : 배송 불가 구역");
                         BaeminEvent?.Invoke(this, new BaeminEventArgs { event_type = BAEMIN_EVENT_TYPE.MESSAGE, msg = "[ Baemin New Delivery event ] Imposible Area" });
                         if (_NewOrder.ARoadNameAddress == null)
@@ -462,7 +462,7 @@ namespace MelleLio
                         _NewOrder.error_msg = JsonConvert.SerializeObject(errInfo);
                         SendErrorMsg(_NewOrder.error_msg ?? "");
                         return true;
-                    case 1:     // 정액 지역 배송  
+                    case AREA_CHEK_RESULT_TYPE.AREA_MONEY:     // 정액 지역 배송  
                         BaeminEvent?.Invoke(this, new BaeminEventArgs { event_type = BAEMIN_EVENT_TYPE.MESSAGE, msg = "[ Baemin New Delivery event ] Set Area Money" });
                         lstAddress[0].delivery_money = Money.Length > 0 ? Convert.ToInt32(Money) : 0;
 
@@ -470,7 +470,7 @@ namespace MelleLio
                         lstAddress[0].distance = GetDistance(shop_dist_calc_type, Convert.ToInt32(shop_lon), Convert.ToInt32(shop_lat), lon, lat, _NewOrder).ToString();
                         break;
 
-                    case 0:     // 거리 기준 배송
+                    case AREA_CHEK_RESULT_TYPE.DISTANCE_MONEY:     // 거리 기준 배송
                     default:
                         BaeminEvent?.Invoke(this, new BaeminEventArgs { event_type = BAEMIN_EVENT_TYPE.MESSAGE, msg = "[ Baemin New Delivery event ] request delivery money" });
 
