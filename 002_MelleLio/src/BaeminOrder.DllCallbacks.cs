@@ -479,7 +479,7 @@ namespace MelleLio
                         int distance = GetDistance(shop_dist_calc_type, Convert.ToInt32(shop_lon), Convert.ToInt32(shop_lat), lon, lat, _NewOrder);
                         if (shop_dist_calc_type.Equals("3") && shop_cost_rate > 0)
                         {
-                            distance = (int)(distance * (float)(shop_cost_rate / 100f));
+                            distance = (int)(distance * (shop_cost_rate / 100f));
                         }
                         LogManager.writeLine("[거리 요금 측정]");
                         Money = GetDistanceMoney(distance, lstAddress[0], _NewOrder);

@@ -271,7 +271,7 @@ namespace MelleLio
 
                         if (shop_dist_calc_type.Equals("3") && (shop_cost_rate > 0))
                         {
-                            convert_distance = (Int32)((Single)convert_distance * ((Single)shop_cost_rate / 100f));
+                            convert_distance = (Int32)(convert_distance * (shop_cost_rate / 100f));
                         }
                         #endregion
 
