@@ -291,8 +291,7 @@ namespace MelleLio
             sb.Append(AppendData(cccode));
             sb.Append(AppendData(shop_cd));
             sb.Append(AppendData(sAddr.ToString()));
-            string srec = "1";
-            sb.Append(AppendData(srec.ToString()));
+            sb.Append(AppendData("1"));
 
             WebRequest req = System.Net.WebRequest.Create(sServerURL + "/GetAreaList?Type=902&Data=" + System.Web.HttpUtility.UrlEncode(sb.ToString()));
             req.Credentials = CredentialCache.DefaultCredentials;

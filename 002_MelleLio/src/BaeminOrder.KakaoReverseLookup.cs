@@ -26,7 +26,6 @@ namespace MelleLio
             //2차 : 가맹점에게 주소요청
             if (address_list.Count <= 0)
             {
-                string referAddress = "";
                 dynamic kakaoGeocode = Kakao_GetAddressFromLonLatEx(float.Parse(bmi.ALongitude), float.Parse(bmi.ALatitude), bmi);
                 if (kakaoGeocode.RoadAddress.Length > 0 && kakaoGeocode.Address.Length > 0)
                 {

@@ -832,10 +832,10 @@ namespace MelleLio
             }
 
             dbLon = (float)(Math.Abs(nSLon - nDLon) * dDistanceX_Per);
-            float dbLat1 = (float)(Math.Abs(nSLat - nDLat) * dDistanceY_Per);
+            dbLat = (float)(Math.Abs(nSLat - nDLat) * dDistanceY_Per);
 
             double d1 = dbLon * dbLon;
-            double d2 = dbLat1 * dbLat1;
+            double d2 = dbLat * dbLat;
             int nResult = (int)Math.Sqrt(d1 + d2);
 
             return nResult;
