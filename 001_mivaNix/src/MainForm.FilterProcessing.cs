@@ -186,10 +186,10 @@ namespace mivaNix
                                             IntPtr handle = m_handle;
 
                                             UIntPtr msgResult;
-                                            // Message 0x4A with a COPYDATASTRUCT is WM_COPYDATA.
+                                            // WM_COPYDATA (0x4A) carries the COPYDATASTRUCT.
                                             // m_handle goes as the sending window, with
                                             // SMTO_NORMAL and a timeout argument of 5000.
-                                            Utils.SendMessageTimeout(m_hwndParent, 0x4A, m_handle, ref copyDataStruct, Utils.SendMessageTimeoutFlags.SMTO_NORMAL, 5000, out msgResult);
+                                            Utils.SendMessageTimeout(m_hwndParent, WM_COPYDATA, m_handle, ref copyDataStruct, Utils.SendMessageTimeoutFlags.SMTO_NORMAL, 5000, out msgResult);
                                             Logger.GetInstance.WriteLog("SendMessage to FoodShop with ServerFilter Parsing Result Data  -> Parent hwnd : " + m_hwndParent.ToString() + ", Result : " + msgResult.ToString());
 
                                             // Invoke runs the label update on the UI thread and
@@ -354,7 +354,7 @@ namespace mivaNix
 
                     UIntPtr msgResult;
                     // Same WM_COPYDATA send as the server path; only the log text differs.
-                    Utils.SendMessageTimeout(m_hwndParent, 0x4A, m_handle, ref copyDataStruct, Utils.SendMessageTimeoutFlags.SMTO_NORMAL, 5000, out msgResult);
+                    Utils.SendMessageTimeout(m_hwndParent, WM_COPYDATA, m_handle, ref copyDataStruct, Utils.SendMessageTimeoutFlags.SMTO_NORMAL, 5000, out msgResult);
                     Logger.GetInstance.WriteLog("SendMessage to FoodShop with LocalFilter Parsing Result Data  -> Parent hwnd : " + m_hwndParent.ToString() + ", Result : " + msgResult.ToString());
 
                     this.Invoke(new MethodInvoker(delegate ()

@@ -439,7 +439,7 @@ namespace mivaNix
 										lpData = jObject.ToString()
 									};
 									UIntPtr result;
-									Utils.SendMessageTimeout(m_hwndParent, 74u, m_handle, ref copyData, Utils.SendMessageTimeoutFlags.SMTO_NORMAL, 5000u, out result);
+									Utils.SendMessageTimeout(m_hwndParent, WM_COPYDATA, m_handle, ref copyData, Utils.SendMessageTimeoutFlags.SMTO_NORMAL, 5000u, out result);
 								}
 							}
 						}
@@ -626,7 +626,7 @@ namespace mivaNix
 									lpData = jObject.ToString()
 								};
 								UIntPtr result;
-								Utils.SendMessageTimeout(m_hwndParent, 74u, m_handle, ref copyData, Utils.SendMessageTimeoutFlags.SMTO_NORMAL, 5000u, out result);
+								Utils.SendMessageTimeout(m_hwndParent, WM_COPYDATA, m_handle, ref copyData, Utils.SendMessageTimeoutFlags.SMTO_NORMAL, 5000u, out result);
 							}
 						}
 					}
