@@ -175,7 +175,7 @@ namespace mivaNix
                                             byte[] bytesSendMsg = System.Text.Encoding.Default.GetBytes(jResult.ToString());
                                             COPYDATASTRUCT copyDataStruct = new COPYDATASTRUCT();
 
-                                            copyDataStruct.dwData = new IntPtr(4);
+                                            copyDataStruct.dwData = new IntPtr(COPY_DATA_RECV_ADDRESS_DATA);
                                             // cbData is the Default (system ANSI code page) byte
                                             // count of the JSON plus one, while lpData carries the
                                             // string itself.
@@ -345,7 +345,7 @@ namespace mivaNix
                     byte[] bytesSendMsg = System.Text.Encoding.Default.GetBytes(jResult.ToString());
                     COPYDATASTRUCT copyDataStruct = new COPYDATASTRUCT();
 
-                    copyDataStruct.dwData = new IntPtr(4);
+                    copyDataStruct.dwData = new IntPtr(COPY_DATA_RECV_ADDRESS_DATA);
                     copyDataStruct.cbData = bytesSendMsg.Length + 1;
                     copyDataStruct.lpData = jResult.ToString();
 

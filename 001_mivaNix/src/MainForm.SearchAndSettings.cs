@@ -434,7 +434,7 @@ namespace mivaNix
 									byte[] bytes = Encoding.Default.GetBytes(jObject.ToString());
 									COPYDATASTRUCT copyData = new COPYDATASTRUCT
 									{
-										dwData = new IntPtr(4),
+										dwData = new IntPtr(COPY_DATA_RECV_ADDRESS_DATA),
 										cbData = bytes.Length + 1,
 										lpData = jObject.ToString()
 									};
@@ -621,7 +621,7 @@ namespace mivaNix
 								byte[] bytes = Encoding.Default.GetBytes(jObject.ToString());
 								COPYDATASTRUCT copyData = new COPYDATASTRUCT
 								{
-									dwData = new IntPtr(4),
+									dwData = new IntPtr(COPY_DATA_RECV_ADDRESS_DATA),
 									cbData = bytes.Length + 1,
 									lpData = jObject.ToString()
 								};

@@ -283,7 +283,7 @@ namespace mivaNix
                                     byte[] bSendData = Encoding.Default.GetBytes(json.ToString());
                                     COPYDATASTRUCT Data = new COPYDATASTRUCT()
                                     {
-                                        dwData = new IntPtr(4),
+                                        dwData = new IntPtr(COPY_DATA_RECV_ADDRESS_DATA),
                                         cbData = bSendData.Length + 1,
                                         lpData = json.ToString()
                                     };
