@@ -95,7 +95,7 @@ namespace mivaNix
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(debugServerUrl);
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/json";
-                httpWebRequest.ContentLength = (long)bytes2.Length;
+                httpWebRequest.ContentLength = bytes2.Length;
                 using (Stream requestStream = httpWebRequest.GetRequestStream())
                 {
                     requestStream.Write(bytes2, 0, bytes2.Length);

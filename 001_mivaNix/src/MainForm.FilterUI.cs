@@ -329,7 +329,7 @@ namespace mivaNix
                 }
 
                 Utils.WritePrivateProfileString("TARGET", "TARGET", filter.target, inipath);
-                Utils.WritePrivateProfileString("TARGET", "CR", (bool)m_chkbox_AddNewLine.Checked ? "Y" : "N", inipath);
+                Utils.WritePrivateProfileString("TARGET", "CR", m_chkbox_AddNewLine.Checked ? "Y" : "N", inipath);
 
                 FilterData FilterStringInfo = new FilterData();
                 FilterStringInfo.cccode = m_stSHOP_INFO.sCCCode.ToString();
