@@ -182,9 +182,6 @@ namespace mivaNix
                                             copyDataStruct.cbData = bytesSendMsg.Length + 1;
                                             copyDataStruct.lpData = jResult.ToString();
 
-                                            IntPtr hwndParent = m_hwndParent;
-                                            IntPtr handle = m_handle;
-
                                             UIntPtr msgResult;
                                             // WM_COPYDATA (0x4A) carries the COPYDATASTRUCT.
                                             // m_handle goes as the sending window, with
@@ -348,9 +345,6 @@ namespace mivaNix
                     copyDataStruct.dwData = new IntPtr(COPY_DATA_RECV_ADDRESS_DATA);
                     copyDataStruct.cbData = bytesSendMsg.Length + 1;
                     copyDataStruct.lpData = jResult.ToString();
-
-                    IntPtr hwndParent = m_hwndParent;
-                    IntPtr handle = m_handle;
 
                     UIntPtr msgResult;
                     // Same WM_COPYDATA send as the server path; only the log text differs.

@@ -670,8 +670,7 @@ namespace mivaNix
 						AddPreset(new string[2] { text3, text4 });
 						return;
 					}
-					string[] array = serverFilterItems;
-					foreach (string text5 in array)
+					foreach (string text5 in serverFilterItems)
 					{
 						if (text5 == "ps1")
 						{
