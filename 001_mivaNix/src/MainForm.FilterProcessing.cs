@@ -71,7 +71,7 @@ namespace mivaNix
 
                 // ContentLength must be the UTF-8 byte count, not the string length, because
                 // non-ASCII characters take more than one byte.
-                byte[] bytes2 = Encoding.UTF8.GetBytes(jsonText);
+                byte[] bytesPostData = Encoding.UTF8.GetBytes(jsonText);
                 // This callback is process-wide, so it applies to every later HttpWebRequest too.
                 // It accepts a certificate only when there are no SSL policy errors.
                 ServicePointManager.ServerCertificateValidationCallback = delegate (object e, X509Certificate i, X509Chain m, SslPolicyErrors s)
@@ -79,26 +79,26 @@ namespace mivaNix
                     return s == SslPolicyErrors.None;
                 };
 
-                string debugServerUrl = "";
+                string serverUrl = "";
                 // A non-empty configured base URL gets "/SetPortData" appended; otherwise the
                 // built-in endpoint is used. A null setting throws here and ends in the catch.
                 if (m_stINI_SETTINGS.sDebugServerUrl.Length > 0)
                 {
-                    debugServerUrl = m_stINI_SETTINGS.sDebugServerUrl;
-                    debugServerUrl += "/SetPortData";
+                    serverUrl = m_stINI_SETTINGS.sDebugServerUrl;
+                    serverUrl += "/SetPortData";
                 }
                 else
                 {
-                    debugServerUrl = "https://receipt-server.example:8734/SetPortData";
+                    serverUrl = "https://receipt-server.example:8734/SetPortData";
                 }
 
-                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(debugServerUrl);
+                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(serverUrl);
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/json";
-                httpWebRequest.ContentLength = bytes2.Length;
+                httpWebRequest.ContentLength = bytesPostData.Length;
                 using (Stream requestStream = httpWebRequest.GetRequestStream())
                 {
-                    requestStream.Write(bytes2, 0, bytes2.Length);
+                    requestStream.Write(bytesPostData, 0, bytesPostData.Length);
                 }
 
                 // GetResponse throws WebException for error statuses, so those reach the catch
@@ -108,16 +108,16 @@ namespace mivaNix
                 {
                     using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.UTF8))
                     {
-                        string text4 = streamReader.ReadToEnd();
+                        string responseText = streamReader.ReadToEnd();
                         // An empty JSON array means the service found no fields, so only a log
                         // line is written and nothing is sent.
-                        if (text4 == "[]" || text4 == null)
+                        if (responseText == "[]" || responseText == null)
                         {
                             Logger.GetInstance.WriteLog("정의 되지 않은 영수증 포멧입니다. 서버로부터 영수증 원본 데이터 변환 결과 값을 빈 값으로 받았습니다.");
                         }
                         else
                         {
-                            using (StringReader stringReader = new StringReader(text4))
+                            using (StringReader stringReader = new StringReader(responseText))
                             {
                                 using (JsonTextReader jsonTextReader = new JsonTextReader(stringReader))
                                 {
@@ -126,7 +126,7 @@ namespace mivaNix
                                     {
                                         JObject jResult = new JObject();
 
-                                        foreach (SEARCH_RESULT sEARCH_RESULT in list)
+                                        foreach (SEARCH_RESULT searchResult in list)
                                         {
                                             string jsonSubject = "";
                                             // Maps the service's numeric subject codes 0 to 8 onto
@@ -134,7 +134,7 @@ namespace mivaNix
                                             // other code gets an empty key. JObject.Add throws on
                                             // a duplicate key, so two unmapped or repeated
                                             // subjects abort the whole send via the catch.
-                                            switch (sEARCH_RESULT.subject)
+                                            switch (searchResult.subject)
                                             {
                                                 case "0":
                                                     jsonSubject = "주소";
@@ -164,7 +164,7 @@ namespace mivaNix
                                                     jsonSubject = "접수번호";
                                                     break;
                                             }
-                                            jResult.Add(jsonSubject, sEARCH_RESULT.value);
+                                            jResult.Add(jsonSubject, searchResult.value);
                                         }
 
                                         // Sends only when at least one field was produced.
@@ -206,7 +206,7 @@ namespace mivaNix
                     // failure log below is reached only for other non-error statuses.
                     return;
                 }
-                Logger.GetInstance.WriteLog("Fail WebRequest to Server -> " + debugServerUrl);
+                Logger.GetInstance.WriteLog("Fail WebRequest to Server -> " + serverUrl);
             }
             catch (Exception ex)
             {
@@ -267,13 +267,13 @@ namespace mivaNix
                 // The character list built here is what SearchTextAll reads, so this call must
                 // come first.
                 this.MakeCharsToStringList(Utils.ConvertSpecialChars(bytes, false));
-                List<SEARCH_RESULT> sEARCH_RESULTs = this.SearchTextAll(false);
+                List<SEARCH_RESULT> searchResults = this.SearchTextAll(false);
 
                 RTN_ORG_ADDR rtn_org_addr = new RTN_ORG_ADDR();
                 string strOrgAddr = "";
                 // Only the first ADDR result is used; if none exists, an empty string is passed to
                 // RequestSplitAddress.
-                foreach (SEARCH_RESULT it in sEARCH_RESULTs)
+                foreach (SEARCH_RESULT it in searchResults)
                 {
                     if (it.subject.Equals("ADDR"))
                     {
@@ -283,7 +283,7 @@ namespace mivaNix
                 }
                 this.RequestSplitAddress(strOrgAddr, ref rtn_org_addr);
 
-                foreach (SEARCH_RESULT it in sEARCH_RESULTs)
+                foreach (SEARCH_RESULT it in searchResults)
                 {
                     if (it.subject.Equals("ADDR"))
                     {
@@ -306,7 +306,7 @@ namespace mivaNix
 
                 // Subjects not listed get an empty key, and a repeated key makes JObject.Add
                 // throw, so nothing is sent for that receipt.
-                foreach (SEARCH_RESULT it in sEARCH_RESULTs)
+                foreach (SEARCH_RESULT it in searchResults)
                 {
                     string jsonSubject = "";
                     switch (it.subject)
