@@ -555,24 +555,24 @@ namespace mivaNix
 		{
 			try
 			{
-				string[] array = sData.Split(new string[1] { "지번 주소 : " }, StringSplitOptions.None)[1].Split(new string[1] { "도로명 주소 : " }, StringSplitOptions.None);
-				string text = array[0];
-				string[] array2 = array[1].Split(new string[1] { "상세 주소 : " }, StringSplitOptions.None);
-				string text2 = array2[0];
-				string[] array3 = array2[1].Split(new string[1] { "주문 금액 : " }, StringSplitOptions.None);
-				string text3 = array3[0];
-				string[] array4 = array3[1].Split(new string[1] { "메모 : " }, StringSplitOptions.None);
-				string text4 = array4[0];
-				string[] array5 = array4[1].Split(new string[1] { "전화번호 : " }, StringSplitOptions.None);
-				string text5 = array5[0];
-				string[] array6 = array5[1].Split(new string[1] { "결제 방법 : " }, StringSplitOptions.None);
-				string text6 = array6[0];
-				string text7 = array6[1].Split(new string[1] { "*위 정보로 생각대로 배달대행 접수됩니다.*" }, StringSplitOptions.None)[0];
-				Logger.GetInstance.WriteLog("Sellerex Receipt Format Parsing Result->\r\n-지번 주소 : " + text + "\r\n-도로명 주소 : " + text2 + "\r\n-상세 주소 : " + text3 + "\r\n-주문 금액 : " + text4 + "\r\n-메모 : " + text5 + "\r\n-전화번호 : " + text6 + "\r\n-결제 방법 : " + text7);
-				string s = "[{\"subject\":\"0\",\"value\":\"주소\"},{\"subject\":\"1\",\"value\":\"주문금액\"},{\"subject\":\"2\",\"value\":\"상세\"},{\"subject\":\"3\",\"value\":\"메모\"},{\"subject\":\"4\",\"value\":\"전화번호\"},{\"subject\":\"5\",\"value\":\"결제타입\"}]".Replace("\"주소\"", Utils.ToJsonString(text)).Replace("\"주문금액\"", Utils.ToJsonString(text4)).Replace("\"상세\"", Utils.ToJsonString(text3))
-					.Replace("\"메모\"", Utils.ToJsonString(text5))
-					.Replace("\"전화번호\"", Utils.ToJsonString(text6))
-					.Replace("\"결제타입\"", Utils.ToJsonString(text7));
+				string[] arrJibun = sData.Split(new string[1] { "지번 주소 : " }, StringSplitOptions.None)[1].Split(new string[1] { "도로명 주소 : " }, StringSplitOptions.None);
+				string sFilterJibun = arrJibun[0];
+				string[] arrRoad = arrJibun[1].Split(new string[1] { "상세 주소 : " }, StringSplitOptions.None);
+				string sFilterRoad = arrRoad[0];
+				string[] arrDetail = arrRoad[1].Split(new string[1] { "주문 금액 : " }, StringSplitOptions.None);
+				string sFilterDetail = arrDetail[0];
+				string[] arrMoney = arrDetail[1].Split(new string[1] { "메모 : " }, StringSplitOptions.None);
+				string sFilterMoney = arrMoney[0];
+				string[] arrMemo = arrMoney[1].Split(new string[1] { "전화번호 : " }, StringSplitOptions.None);
+				string sFilterMemo = arrMemo[0];
+				string[] arrPhone = arrMemo[1].Split(new string[1] { "결제 방법 : " }, StringSplitOptions.None);
+				string sFilterPhone = arrPhone[0];
+				string sFilterPayMethod = arrPhone[1].Split(new string[1] { "*위 정보로 생각대로 배달대행 접수됩니다.*" }, StringSplitOptions.None)[0];
+				Logger.GetInstance.WriteLog("Sellerex Receipt Format Parsing Result->\r\n-지번 주소 : " + sFilterJibun + "\r\n-도로명 주소 : " + sFilterRoad + "\r\n-상세 주소 : " + sFilterDetail + "\r\n-주문 금액 : " + sFilterMoney + "\r\n-메모 : " + sFilterMemo + "\r\n-전화번호 : " + sFilterPhone + "\r\n-결제 방법 : " + sFilterPayMethod);
+				string s = "[{\"subject\":\"0\",\"value\":\"주소\"},{\"subject\":\"1\",\"value\":\"주문금액\"},{\"subject\":\"2\",\"value\":\"상세\"},{\"subject\":\"3\",\"value\":\"메모\"},{\"subject\":\"4\",\"value\":\"전화번호\"},{\"subject\":\"5\",\"value\":\"결제타입\"}]".Replace("\"주소\"", Utils.ToJsonString(sFilterJibun)).Replace("\"주문금액\"", Utils.ToJsonString(sFilterMoney)).Replace("\"상세\"", Utils.ToJsonString(sFilterDetail))
+					.Replace("\"메모\"", Utils.ToJsonString(sFilterMemo))
+					.Replace("\"전화번호\"", Utils.ToJsonString(sFilterPhone))
+					.Replace("\"결제타입\"", Utils.ToJsonString(sFilterPayMethod));
 				using (TextReader textReader = new StringReader(s))
 				{
 					using (JsonReader jsonReader = new JsonTextReader(textReader))
@@ -583,38 +583,38 @@ namespace mivaNix
 							JObject jObject = new JObject();
 							foreach (SEARCH_RESULT item in list)
 							{
-								string text8 = "";
+								string jsonSubject = "";
 								switch (item.subject)
 								{
 								case "0":
-									text8 = "주소";
+									jsonSubject = "주소";
 									break;
 								case "1":
-									text8 = "주문금액";
+									jsonSubject = "주문금액";
 									break;
 								case "2":
-									text8 = "상세주소";
+									jsonSubject = "상세주소";
 									break;
 								case "3":
-									text8 = "메모";
+									jsonSubject = "메모";
 									break;
 								case "4":
-									text8 = "고객 전화번호";
+									jsonSubject = "고객 전화번호";
 									break;
 								case "5":
-									text8 = "결제방법";
+									jsonSubject = "결제방법";
 									break;
 								case "6":
-									text8 = "배달팁";
+									jsonSubject = "배달팁";
 									break;
 								case "7":
-									text8 = "접수처";
+									jsonSubject = "접수처";
 									break;
 								case "8":
-									text8 = "접수번호";
+									jsonSubject = "접수번호";
 									break;
 								}
-								jObject.Add(text8, new JValue(item.value));
+								jObject.Add(jsonSubject, new JValue(item.value));
 							}
 							if (jObject.Count > 0)
 							{
