@@ -115,7 +115,7 @@ namespace mivaNix
 					{
 						return;
 					}
-					string text2 = "";
+					string text = "";
 					int pos = Utils.FindStringPos(m_ListData, filterInfo.locator);
 					if (pos == -1)
 					{
@@ -125,15 +125,15 @@ namespace mivaNix
 						}
 						return;
 					}
-					text2 = ((!filterInfo.updown.Equals("u")) ? m_ListData[pos + filterInfo.lineNo] : m_ListData[pos - filterInfo.lineNo]);
-					text2 = RemoveSpecials(text2, filterInfo);
-					text2 = Utils.RemovePrespace(text2);
-					text2 = Utils.RemoveEndspace(text2);
+					text = ((!filterInfo.updown.Equals("u")) ? m_ListData[pos + filterInfo.lineNo] : m_ListData[pos - filterInfo.lineNo]);
+					text = RemoveSpecials(text, filterInfo);
+					text = Utils.RemovePrespace(text);
+					text = Utils.RemoveEndspace(text);
 					Task.Factory.StartNew(() =>
 					{
 						if (Opacity == 1.0)
 						{
-							MessageBox.Show(new Form { TopMost = true }, text2);
+							MessageBox.Show(new Form { TopMost = true }, text);
 						}
 					});
 				}
@@ -396,38 +396,38 @@ namespace mivaNix
 								JObject jObject = new JObject();
 								foreach (SEARCH_RESULT item in list)
 								{
-									string text2 = "";
+									string jsonSubject = "";
 									switch (item.subject)
 									{
 									case "0":
-										text2 = "주소";
+										jsonSubject = "주소";
 										break;
 									case "1":
-										text2 = "주문금액";
+										jsonSubject = "주문금액";
 										break;
 									case "2":
-										text2 = "상세주소";
+										jsonSubject = "상세주소";
 										break;
 									case "3":
-										text2 = "메모";
+										jsonSubject = "메모";
 										break;
 									case "4":
-										text2 = "고객 전화번호";
+										jsonSubject = "고객 전화번호";
 										break;
 									case "5":
-										text2 = "결제방법";
+										jsonSubject = "결제방법";
 										break;
 									case "6":
-										text2 = "배달팁";
+										jsonSubject = "배달팁";
 										break;
 									case "7":
-										text2 = "접수처";
+										jsonSubject = "접수처";
 										break;
 									case "8":
-										text2 = "접수번호";
+										jsonSubject = "접수번호";
 										break;
 									}
-									jObject.Add(text2, new JValue(item.value));
+									jObject.Add(jsonSubject, new JValue(item.value));
 								}
 								if (jObject.Count > 0)
 								{
@@ -454,10 +454,10 @@ namespace mivaNix
 				thread.Join();
 				byte[] array = ReadByteFromTextFile();
 				m_sSendProcessName = "mivaNix.exe";
-				string text3 = CheckSellerexReceiptFormat(array);
-				if (text3.Length > 0)
+				string sSellerexResult = CheckSellerexReceiptFormat(array);
+				if (sSellerexResult.Length > 0)
 				{
-					ProcessingSellerexFormatData(text3);
+					ProcessingSellerexFormatData(sSellerexResult);
 				}
 				else if (m_stINI_SETTINGS.bUseServerFilter)
 				{
