@@ -640,7 +640,7 @@ namespace mivaNix
 
 		public void SetDefaultServerFilter()
 		{
-			string text = "";
+			string sBMShopKey = "";
 			try
 			{
 				if (Environment.Is64BitOperatingSystem)
@@ -648,44 +648,44 @@ namespace mivaNix
 					RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\FoodShop\BM");
 					if (registryKey != null)
 					{
-						text = registryKey.GetValue("BM_SHOP_KEY", "").ToString();
+						sBMShopKey = registryKey.GetValue("BM_SHOP_KEY", "").ToString();
 					}
 				}
 				else
 				{
-					RegistryKey registryKey2 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\FoodShop\BM");
-					if (registryKey2 != null)
+					RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\FoodShop\BM");
+					if (registryKey != null)
 					{
-						text = registryKey2.GetValue("BM_SHOP_KEY", "").ToString();
+						sBMShopKey = registryKey.GetValue("BM_SHOP_KEY", "").ToString();
 					}
 				}
-				string text2 = "Preset1";
-				string text3 = "PresetLotte";
-				string text4 = "PresetYoGiYoPC";
+				string sPreset1 = "Preset1";
+				string sPresetLotte = "PresetLotte";
+				string sPresetYoGiYoPC = "PresetYoGiYoPC";
 				string[] serverFilterItems = GetServerFilterItems();
-				if (text != "N")
+				if (sBMShopKey != "N")
 				{
 					if (serverFilterItems == null)
 					{
-						AddPreset(new string[2] { text3, text4 });
+						AddPreset(new string[2] { sPresetLotte, sPresetYoGiYoPC });
 						return;
 					}
-					foreach (string text5 in serverFilterItems)
+					foreach (string sFilterItem in serverFilterItems)
 					{
-						if (text5 == "ps1")
+						if (sFilterItem == "ps1")
 						{
-							RemovePreset(text5);
+							RemovePreset(sFilterItem);
 							break;
 						}
 					}
-					if (!serverFilterItems.Contains(text3) || !serverFilterItems.Contains(text4))
+					if (!serverFilterItems.Contains(sPresetLotte) || !serverFilterItems.Contains(sPresetYoGiYoPC))
 					{
-						AddPreset(new string[2] { text3, text4 });
+						AddPreset(new string[2] { sPresetLotte, sPresetYoGiYoPC });
 					}
 				}
-				else if (serverFilterItems == null || !serverFilterItems.Contains("ps1") || !serverFilterItems.Contains(text3) || !serverFilterItems.Contains(text4))
+				else if (serverFilterItems == null || !serverFilterItems.Contains("ps1") || !serverFilterItems.Contains(sPresetLotte) || !serverFilterItems.Contains(sPresetYoGiYoPC))
 				{
-					AddPreset(new string[3] { text2, text3, text4 });
+					AddPreset(new string[3] { sPreset1, sPresetLotte, sPresetYoGiYoPC });
 				}
 			}
 			catch (Exception ex)
@@ -700,10 +700,10 @@ namespace mivaNix
 			{
 				Array.Clear(m_stSHOP_INFO.arrFilterItems, 0, m_stSHOP_INFO.arrFilterItems.Length);
 			}
-			string text = "";
+			string sURL = "";
 			try
 			{
-				text = ((m_stINI_SETTINGS.sDebugServerUrl.Length <= 0) ? "https://filter-server.example:8734/GetShopFilter" : (m_stINI_SETTINGS.sDebugServerUrl + "/GetShopFilter"));
+				sURL = ((m_stINI_SETTINGS.sDebugServerUrl.Length <= 0) ? "https://filter-server.example:8734/GetShopFilter" : (m_stINI_SETTINGS.sDebugServerUrl + "/GetShopFilter"));
 				PortData portData = new PortData();
 				portData.cccode = m_stSHOP_INFO.sCCCode.ToString();
 				portData.shop_cd = m_stSHOP_INFO.sShopCode.ToString();
@@ -711,7 +711,7 @@ namespace mivaNix
 				string s = JsonConvert.SerializeObject(portData);
 				byte[] bytes = Encoding.UTF8.GetBytes(s);
 				ServicePointManager.ServerCertificateValidationCallback = (object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors errors) => errors == SslPolicyErrors.None;
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(text);
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(sURL);
 				httpWebRequest.Method = "POST";
 				httpWebRequest.ContentType = "application/json";
 				httpWebRequest.ContentLength = bytes.Length;
@@ -752,7 +752,7 @@ namespace mivaNix
 				}
 				else
 				{
-					Logger.GetInstance.WriteLog("Fail WebRequest to Server -> " + text);
+					Logger.GetInstance.WriteLog("Fail WebRequest to Server -> " + sURL);
 				}
 			}
 			catch (Exception ex)
@@ -771,19 +771,19 @@ namespace mivaNix
 			try
 			{
 				int count = sFilterItems.Count();
-				string text = "";
-				text = ((m_stINI_SETTINGS.sDebugServerUrl.Length <= 0) ? "https://filter-server.example:8734/SetPreset" : (m_stINI_SETTINGS.sDebugServerUrl + "/SetPreset"));
+				string sURL = "";
+				sURL = ((m_stINI_SETTINGS.sDebugServerUrl.Length <= 0) ? "https://filter-server.example:8734/SetPreset" : (m_stINI_SETTINGS.sDebugServerUrl + "/SetPreset"));
 				for (int i = 0; i < count; i++)
 				{
-					string text2 = "Y|" + sFilterItems[i].ToString();
+					string sFilter = "Y|" + sFilterItems[i].ToString();
 					PortData portData = new PortData();
 					portData.cccode = m_stSHOP_INFO.sCCCode.ToString();
 					portData.shop_cd = m_stSHOP_INFO.sShopCode.ToString();
-					portData.data = text2;
+					portData.data = sFilter;
 					string s = JsonConvert.SerializeObject(portData);
 					byte[] bytes = Encoding.UTF8.GetBytes(s);
 					ServicePointManager.ServerCertificateValidationCallback = (object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors errors) => errors == SslPolicyErrors.None;
-					HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(text);
+					HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(sURL);
 					httpWebRequest.Method = "POST";
 					httpWebRequest.ContentType = "application/json";
 					httpWebRequest.ContentLength = bytes.Length;
@@ -800,8 +800,8 @@ namespace mivaNix
 							{
 								using (JsonReader jsonReader = new JsonTextReader(textReader))
 								{
-									RESULT rESULT = new JsonSerializer().Deserialize<RESULT>(jsonReader);
-									if (rESULT != null && rESULT.result_code.Equals("0"))
+									RESULT result = new JsonSerializer().Deserialize<RESULT>(jsonReader);
+									if (result != null && result.result_code.Equals("0"))
 									{
 										Logger.GetInstance.WriteLog("Add Preset -> Success");
 									}
@@ -811,7 +811,7 @@ namespace mivaNix
 					}
 					else
 					{
-						Logger.GetInstance.WriteLog("Fail WebRequest to Server -> " + text);
+						Logger.GetInstance.WriteLog("Fail WebRequest to Server -> " + sURL);
 					}
 				}
 			}
