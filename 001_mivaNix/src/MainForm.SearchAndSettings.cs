@@ -358,12 +358,12 @@ namespace mivaNix
 					string text = textReader.ReadToEnd();
 					char[] separator = new char[1] { ' ' };
 					string[] array = text.Split(separator);
-					byte[] array2 = new byte[array.Length - 1];
-					for (int i = 0; i < array2.Length; i++)
+					byte[] bytes = new byte[array.Length - 1];
+					for (int i = 0; i < bytes.Length; i++)
 					{
-						array2[i] = (byte)Convert.ToInt32(array[i]);
+						bytes[i] = (byte)Convert.ToInt32(array[i]);
 					}
-					return array2;
+					return bytes;
 				}
 			}
 			catch (Exception)
