@@ -689,8 +689,8 @@ namespace mivaNix
         /// </summary>
         private string CheckSellerexReceiptFormat(byte[] bytearr)
         {
-            Int32 nHeight = 0;
-            Int32 nSize = 0;
+            Int32 nStart = 0;
+            Int32 nEnd = 0;
             string sResult = "";
 
             // The shared scratch buffer is zeroed first so no bytes from an earlier block leak
@@ -719,12 +719,12 @@ namespace mivaNix
                             byte yL = bytearr[i + 6];
                             byte yH = bytearr[i + 7];
 
-                            nHeight = i + 8;
-                            // Example: GS at i = 10 with xL=4, xH=0, yL=2, yH=0 gives nHeight = 18
-                            // and nSize = 17 + 4*2 = 25, so bytes 18 through 25 (8 bytes) are
+                            nStart = i + 8;
+                            // Example: GS at i = 10 with xL=4, xH=0, yL=2, yH=0 gives nStart = 18
+                            // and nEnd = 17 + 4*2 = 25, so bytes 18 through 25 (8 bytes) are
                             // copied.
-                            nSize = i + 7 + (xL + xH * 256) * (yL + yH * 256);
-                            Array.Copy(bytearr, nHeight, m_byteCutting, 0, nSize - nHeight + 1);
+                            nEnd = i + 7 + (xL + xH * 256) * (yL + yH * 256);
+                            Array.Copy(bytearr, nStart, m_byteCutting, 0, nEnd - nStart + 1);
 
                             sResult = new string(Utils.ConvertSpecialChars(m_byteCutting, false));
                             // Cleared again right after conversion so the next GS block starts

@@ -276,12 +276,12 @@ namespace mivaNix
             return null;
         }
 
-        public static void PrintToUSBSerial(Byte[] bytes, string portName, int port_no)
+        public static void PrintToUSBSerial(Byte[] bytes, string portName, int baudRate)
         {
             SerialPort port = null;
             try
             {
-                port = new SerialPort(portName, port_no);
+                port = new SerialPort(portName, baudRate);
 
                 port.Open();
 
