@@ -25,7 +25,7 @@ namespace mivaNix
 			try
 			{
 				int subjectIndex = CurrentSubjectInt();
-				if (subjectIndex == 6)
+				if (subjectIndex == (int)FILTER.MAX)
 				{
 					if (Opacity == 1.0)
 					{
@@ -153,7 +153,7 @@ namespace mivaNix
 					MessageBox.Show(new Form { TopMost = true }, "유입 된 영수증 데이터가 없어서 필터링 할 수 없습니다.", "생각대로 영수증 접수 플러그인", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					return;
 				}
-				if (CurrentSubjectInt() == 6)
+				if (CurrentSubjectInt() == (int)FILTER.MAX)
 				{
 					if (Opacity == 1.0)
 					{

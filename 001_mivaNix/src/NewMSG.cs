@@ -71,7 +71,7 @@ namespace mivaNix
         {
             filter_name = filtername;
             FilterList = new List<FILTER_INFO>();
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < (int)FILTER.MAX; i++)
             {
                 FilterList.Add(new FILTER_INFO(i));
             }
